@@ -1,0 +1,35 @@
+using System;
+using System.Collections.Generic;
+
+namespace Dalmevan.Sauce.Internal.Analytics.Trackers
+{
+    [Serializable]
+    public class TrackersParams
+    {
+        public string event_name;
+        public Dictionary<string, string> parameters;
+
+        /// <summary>
+        /// Builds the query part, e.g. "?event_name=app_open&amp;platform=android". Throws when
+        /// event_name is empty; entries with an empty key are skipped.
+        /// </summary>
+        override public string ToString()
+        {
+            string queryString = "?";
+
+            if (!string.IsNullOrEmpty(event_name)) {
+                queryString += "event_name=" + event_name;
+            } else {
+                throw new Exception("Parameter: event_name is mandatory.");
+            }
+
+            foreach (KeyValuePair<string, string> pair in parameters) {
+                if (!string.IsNullOrEmpty(pair.Key))
+                {
+                    queryString += "&" + pair.Key + "=" + pair.Value;
+                }
+            }
+            return queryString;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Plain data holder for one game's outcome, with no logic.
+/// </summary>
+public class GameResultcorecon
+{
+	public int score;
+	public int currencyWon;
+	public bool doubled;
+}
