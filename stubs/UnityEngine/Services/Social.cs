@@ -1,0 +1,139 @@
+// Stand-in for Unity's Social API: a local platform (no sign-in or game service) that authenticates at once, keeps scores and progress in memory and prints them.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.SocialPlatforms;
+
+namespace UnityEngine.SocialPlatforms
+{
+    public interface IUserProfile
+    {
+        string userName { get; }
+        string id { get; }
+    }
+
+    public interface ILocalUser : IUserProfile
+    {
+        bool authenticated { get; }
+        void Authenticate(Action<bool> callback);
+        void Authenticate(Action<bool, string> callback);
+    }
+
+    public interface IAchievement
+    {
+        string id { get; set; }
+        double percentCompleted { get; set; }
+    }
+
+    public interface ISocialPlatform
+    {
+        ILocalUser localUser { get; }
+        void Authenticate(ILocalUser user, Action<bool> callback);
+        void Authenticate(ILocalUser user, Action<bool, string> callback);
+        void ReportScore(long score, string board, Action<bool> callback);
+        void ReportProgress(string achievementID, double progress, Action<bool> callback);
+        void ShowAchievementsUI();
+        void ShowLeaderboardUI();
+    }
+
+    /// <summary>The local platform: the user is signed in as soon as asked; scores and progress live in memory.</summary>
+    public class Local : ISocialPlatform
+    {
+        private class LocalUser : ILocalUser
+        {
+            public string userName => "LocalUser";
+            public string id => "0";
+            public bool authenticated { get; private set; }
+
+            public void Authenticate(Action<bool> callback) => Authenticate((ok, error) => callback?.Invoke(ok));
+
+            public void Authenticate(Action<bool, string> callback)
+            {
+                authenticated = true;
+                callback?.Invoke(true, null);
+            }
+        }
+
+        private readonly LocalUser user = new LocalUser();
+        private readonly Dictionary<string, List<long>> scores = new Dictionary<string, List<long>>();
+        private readonly Dictionary<string, double> progress = new Dictionary<string, double>();
+
+        public ILocalUser localUser => user;
+
+        public void Authenticate(ILocalUser user, Action<bool> callback) => user.Authenticate(callback);
+
+        public void Authenticate(ILocalUser user, Action<bool, string> callback) => user.Authenticate(callback);
+
+        /// <summary>Kept under its board; fails when the user is not signed in.</summary>
+        public void ReportScore(long score, string board, Action<bool> callback)
+        {
+            if (!user.authenticated)
+            {
+                callback?.Invoke(false);
+                return;
+            }
+            if (!scores.TryGetValue(board, out List<long> list))
+            {
+                scores[board] = list = new List<long>();
+            }
+            list.Add(score);
+            callback?.Invoke(true);
+        }
+
+        /// <summary>Progress in percent; an achievement never goes back. Fails when the user is not signed in.</summary>
+        public void ReportProgress(string achievementID, double progress, Action<bool> callback)
+        {
+            if (!user.authenticated)
+            {
+                callback?.Invoke(false);
+                return;
+            }
+            this.progress.TryGetValue(achievementID, out double previous);
+            this.progress[achievementID] = Math.Max(previous, progress);
+            callback?.Invoke(true);
+        }
+
+        public void ShowLeaderboardUI()
+        {
+            Console.WriteLine("[Leaderboards]" + (scores.Count == 0 ? " no score reported" : ""));
+            foreach (var board in scores)
+            {
+                Console.WriteLine("  " + board.Key + ": best " + board.Value.Max() + ", scores " + string.Join(", ", board.Value.OrderByDescending(s => s).Take(10)));
+            }
+        }
+
+        public void ShowAchievementsUI()
+        {
+            Console.WriteLine("[Achievements]" + (progress.Count == 0 ? " no progress reported" : ""));
+            foreach (var ach in progress)
+            {
+                Console.WriteLine("  " + ach.Key + ": " + ach.Value + "%" + (ach.Value >= 100 ? " (completed)" : ""));
+            }
+        }
+    }
+}
+
+namespace UnityEngine
+{
+    public static class Social
+    {
+        private static ISocialPlatform active;
+
+        /// <summary>The platform in use, the local one unless another was set.</summary>
+        public static ISocialPlatform Active
+        {
+            get => active ?? (active = new Local());
+            set => active = value;
+        }
+
+        public static ILocalUser localUser => Active.localUser;
+
+        public static void ReportScore(long score, string board, Action<bool> callback) => Active.ReportScore(score, board, callback);
+
+        public static void ReportProgress(string achievementID, double progress, Action<bool> callback) => Active.ReportProgress(achievementID, progress, callback);
+
+        public static void ShowAchievementsUI() => Active.ShowAchievementsUI();
+
+        public static void ShowLeaderboardUI() => Active.ShowLeaderboardUI();
+    }
+}
