@@ -1,7 +1,6 @@
 using UnityEngine;
 using TORVEVIK.UnityToolkit;
 using Vuforia;
-using Facebook.Unity;
 
 /// <summary>
 /// Owns one AR session. It registers for anchor tracking events in Awake, so the anchor must be

@@ -1,5 +1,5 @@
-using OHM.UnityToolkit;
-using OHM.UnityToolkit.Pooling;
+using TORVEVIK.UnityToolkit;
+using TORVEVIK.UnityToolkit.Pooling;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

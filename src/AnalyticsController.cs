@@ -1,5 +1,4 @@
 using UnityEngine;
-using DalmevanSauceInternal;
 
 /// <summary>
 /// Turns game events into GameAnalytics design events, with colon-separated names. Every SDK call

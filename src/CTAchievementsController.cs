@@ -1,4 +1,3 @@
-using TORVEVIK.Game;
 using TORVEVIK.UnityToolkit.Achievements;
 using UnityEngine;
 

@@ -2,12 +2,11 @@ using UnityEngine;
 using UnityEngine.Events;
 using System;
 using System.Collections.Generic;
-using OHM.UnityToolkit.Pooling;
-using OHM.UnityToolkit;
-using OHM.UnityToolkit.ABTests;
-using OHM.UnityToolkit.DynamicParams;
+using TORVEVIK.UnityToolkit.Pooling;
+using TORVEVIK.UnityToolkit;
+using TORVEVIK.UnityToolkit.ABTests;
 
-using OHM.UnityToolkit.Vibration;
+using TORVEVIK.UnityToolkit.Vibration;
 
 public class CoreController : MonoBehaviour {
     public class ChallengeEvent : UnityEvent<ChallengeDef> {}

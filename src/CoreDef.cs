@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using TORVEVIK.Game;
 using Sirenix.OdinInspector;
-using Snippets.CSharp;
 using UnityEngine;
 using UnityEngine.Serialization;
 

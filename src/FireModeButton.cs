@@ -1,7 +1,6 @@
 using UnityEngine;
 using TORVEVIK.UnityToolkit.UI;
 using UnityEngine.UI;
-using CoreGame;
 
 /// <summary>
 /// Fire-mode button: gauge, ready state and first-use tutorial.

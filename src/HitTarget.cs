@@ -1,4 +1,4 @@
-using OHM.UnityToolkit;
+using TORVEVIK.UnityToolkit;
 
 using System.Collections;
 

@@ -1,6 +1,5 @@
 using System;
 
-using TORVEVIK.Common;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.SocialPlatforms;

@@ -1,12 +1,12 @@
-using OHM.UnityToolkit;
+using TORVEVIK.UnityToolkit;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using OHM.UnityToolkit.UI;
-using OHM.UnityToolkit.ABTests;
-using OHM.UnityToolkit.Pooling;
-using OHM.UnityToolkit.Localization;
+using TORVEVIK.UnityToolkit.UI;
+using TORVEVIK.UnityToolkit.ABTests;
+using TORVEVIK.UnityToolkit.Pooling;
+using TORVEVIK.UnityToolkit.Localization;
 
 public class UICoreGame : UIMenu
 {

@@ -1,15 +1,12 @@
 using UnityEngine;
-using OHM.UnityToolkit.UI;
-using DG.Tweening;
-using Ciboulette.LeaderboardInternal;
+using TORVEVIK.UnityToolkit.UI;
 using UnityEngine.Purchasing;
 using UnityEngine.SceneManagement;
-using Presage;
-using OHM.UnityToolkit;
-using OHM.UnityToolkit.Pooling;
+using TORVEVIK.UnityToolkit;
+using TORVEVIK.UnityToolkit.Pooling;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using OHM.UnityToolkit.ABTests;
+using TORVEVIK.UnityToolkit.ABTests;
 
 /// <summary>
 /// Main menu screen, set up by UIMenu.Setup before Start so appController is already assigned when

@@ -1,4 +1,4 @@
-using OHM.UnityToolkit.UI;
+using TORVEVIK.UnityToolkit.UI;
 using UnityEngine;
 
 public class UIRootController : MonoBehaviour

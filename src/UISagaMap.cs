@@ -1,5 +1,4 @@
-using NaughtyAttributes;
-using OHM.UnityToolkit;
+using TORVEVIK.UnityToolkit;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-using OHM.UnityToolkit.UI;
+using TORVEVIK.UnityToolkit.UI;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

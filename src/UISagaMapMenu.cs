@@ -1,5 +1,4 @@
-using DG.Tweening;
-using OHM.UnityToolkit.UI;
+using TORVEVIK.UnityToolkit.UI;
 using UnityEngine;
 
 public class UISagaMapMenu : UIMenu

@@ -1,4 +1,4 @@
-using OHM.UnityToolkit.Pooling;
+using TORVEVIK.UnityToolkit.Pooling;
 using UnityEngine;
 
 public class UISagaMapZone : MonoBehaviour

@@ -1,7 +1,7 @@
-using OHM.UnityToolkit;
-using OHM.UnityToolkit.ABTests;
-using OHM.UnityToolkit.Pooling;
-using OHM.UnityToolkit.UI;
+using TORVEVIK.UnityToolkit;
+using TORVEVIK.UnityToolkit.ABTests;
+using TORVEVIK.UnityToolkit.Pooling;
+using TORVEVIK.UnityToolkit.UI;
 using UnityEngine;
 using UnityEngine.UI;
 

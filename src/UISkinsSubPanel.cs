@@ -1,5 +1,6 @@
-using OHM.UnityToolkit.Localization;
-using OHM.UnityToolkit.Pooling;
+using TORVEVIK.UnityToolkit;
+using TORVEVIK.UnityToolkit.Localization;
+using TORVEVIK.UnityToolkit.Pooling;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
