@@ -78,6 +78,10 @@ namespace TORVEVIK.UnityToolkit.UI
 
         public void SetTargetValue(long value)
         {
+            if (value == target)
+            {
+                return;
+            }
             from = shown;
             target = value;
             startTime = Time.time;
