@@ -1,0 +1,72 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>The rules of play that the jobs rest on: score, and the order of sections in a level.</summary>
+    public class PlayRulesTests : GameTest
+    {
+        [Fact]
+        public void TargetsScoreFlatAndLeftOverBallsScoreTimesTheLevel()
+        {
+            Saved(2);
+            var app = Launch();
+            Press("Play");
+            Press("DebugToggle");
+            Run("type SectionInput Stack");
+            Press("SearchSection");
+            Press("Basic_Stack");
+            Press("Close");
+            var pops = new List<(int score, bool bonus)>();
+            int remaining = -1;
+            app.coreGame.onScore.AddListener((s, t, b) =>
+            {
+                pops.Add((s, b));
+                remaining = b ? remaining : app.coreGame.RemainingBallCount;
+            });
+            Run("wait 1.5");
+            while (app.coreGame.CurrentState == CoreController.GameState.STARTED)
+            {
+                Assert.True(TapAt("target"));
+            }
+            var def = app.coreGame.coreDef;
+            Assert.Equal(3, pops.Count(p => !p.bonus && p.score == def.targetScore));
+            Assert.True(remaining > 0);
+            Assert.Equal((remaining * def.extraBallScoreLevelMul * 3, true), pops.Last());
+            Assert.Equal(pops.Sum(p => p.score), app.coreGame.Score);
+        }
+
+        static string Slots() => string.Join(" ", Regex.Matches(ScreenText(), @"(Section|Boss|Bonus)Slot").Select(m => m.Groups[1].Value));
+
+        [Fact]
+        public void LevelsEndWithABossBeforeABonusEverySecondLevelAndABigBossEveryThird()
+        {
+            var app = Launch();
+            Press("Play");
+            Assert.Equal("Section Section Boss", Slots());
+            Saved(1);
+            Launch();
+            Press("Play");
+            Assert.Equal("Section Boss Bonus", Slots());
+            Saved(2);
+            app = Launch();
+            Press("Play");
+            Assert.Equal("Section Section Boss", Slots());
+            Press("DebugToggle");
+            Press("InfiniteBalls", "toggle");
+            Press("Close");
+            for (int i = 0; i < 60 && app.coreGame.CurrentSectionIdx < 2; i++)
+            {
+                if (!TapAt("target", "bomb"))
+                {
+                    Run("wait 0.5");
+                }
+            }
+            Run("wait 1.5");
+            Assert.Contains("SectionStarted:BigBoss_Titan", Log.ToString());
+            Assert.Contains("BossLife \"5/5\"", ScreenText());
+        }
+    }
+}
