@@ -40,7 +40,6 @@ public class CTAchievementsController :
         OnConsecutivesDaysUpdated();
         OnBestScoreChanged();
         OnLevelChanged();
-        OnChallengedCompleted(null);
     }
 
     private void OnChallengedCompleted(ChallengeDef def)

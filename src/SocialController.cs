@@ -116,6 +116,7 @@ public class SocialController : MonoBehaviour
             Debug.LogWarning("ShowLeaderboard no conf, or no active social platform");
             return;
         }
+        Social.Active.ShowLeaderboardUI();
     }
 
     public void ShowAllLeaderboards()

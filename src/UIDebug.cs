@@ -551,7 +551,7 @@ public class UILevelCleared : MonoBehaviour
             currencyWon.Init(0);
             currencyWon.SetTargetValue(appController.PendingCurrency);
         }
-        appController.CanDoublePendingCurrency();
+        doubleCurrencyButton.SetActive(appController.CanDoublePendingCurrency());
 
         // AutoClose is always false here, so DelayContinue never runs from this path and the
         // player has to press continue.
@@ -665,7 +665,7 @@ public class UILevelCleared : MonoBehaviour
                 // starting again from zero.
                 currencyWon.SetTargetValue(appController.PendingCurrency);
             }
-            appController.CanDoublePendingCurrency();
+            doubleCurrencyButton.SetActive(appController.CanDoublePendingCurrency());
         });
     }
 }
