@@ -1,3 +1,4 @@
+// Host (stands in for Unity's player): the project's assets, made in code with blank placeholders for art.
 using System.Collections.Generic;
 using TORVEVIK.UnityToolkit;
 using TORVEVIK.UnityToolkit.ABTests;

@@ -1,3 +1,4 @@
+// Host (stands in for Unity's player): the two scenes, built in code.
 using Dalmevan.Sauce.Internal.Ads;
 using TORVEVIK.UnityToolkit;
 using TORVEVIK.UnityToolkit.ABTests;

@@ -1,3 +1,4 @@
+// Host (stands in for Unity's player): the player's commands from standard input, and the screen as text.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

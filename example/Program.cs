@@ -1,3 +1,4 @@
+// Host (stands in for Unity's player and the Android shell): starts the game and runs it.
 using System;
 using System.IO;
 using UnityEngine;

@@ -334,6 +334,8 @@ namespace Tests
             StoreStandIn.PayNextPurchase = true;
             Press("NoAds");
             Assert.True(DalmevanSauce.IsPremium());
+            DalmevanSauce.ShowInterstitial(null, true);
+            Assert.Contains("Interstitial not shown: premium", Log.ToString());
             Assert.Contains("ShowBanner android-banner False", Log.ToString());
             Press("Settings");
             Press("Restore");

@@ -70,7 +70,7 @@ namespace Tests
         int InterstitialsShown() => Log.ToString().Split("ShowInterstitialAd").Length - 1;
 
         [Fact]
-        public void InterstitialWaitsForItsDelaysAndGamesAndNeverShowsToPremium()
+        public void InterstitialWaitsForItsDelaysAndGames()
         {
             DalmevanSauce.SetInterstitialAdsDisplayConditions(1, 2, 1);
             DalmevanSauce.OnGameStarted();
@@ -89,14 +89,7 @@ namespace Tests
             Frames(60);
             DalmevanSauce.ShowInterstitial(() => completed++);
             Assert.Equal(2, InterstitialsShown());
-            Assert.False(DalmevanSauce.IsPremium());
-            DalmevanSauce.EnablePremium();
-            Frames(130);
-            DalmevanSauce.OnGameStarted();
-            DalmevanSauce.ShowInterstitial(() => completed++);
-            Assert.Equal(2, InterstitialsShown());
-            Assert.True(DalmevanSauce.IsPremium());
-            Assert.Equal(5, completed);
+            Assert.Equal(4, completed);
         }
 
         [Fact]
