@@ -135,7 +135,7 @@ namespace Example
             const string ads = "Ads_30_30_3", saga = "Saga_Map", events = "Challenges_Events", variant = "Currencies_Double";
             features = So<ABFeaturesDef>("ABFeaturesDef", "features", A(
                 Feat(ABFeatures.FEAT_FIRE_MODE_BUTTON, true), Feat(ABFeatures.FEAT_FIRE_MODE_NO_RESET, false, variant),
-                Feat(ABFeatures.FEAT_FIRE_HARDER, false, variant), Feat(ABFeatures.FEAT_EXTRA_BALLS, false, variant),
+                Feat(ABFeatures.FEAT_FIRE_HARDER, false, variant), Feat(ABFeatures.FEAT_EXTRA_BALLS, true, variant),
                 Feat(ABFeatures.FEAT_LEVEL_DONE_TO_MAIN, false, ads), Feat(ABFeatures.FEAT_BONUS, true),
                 Feat(ABFeatures.FEAT_BONUS_TINF, false, variant), Feat(ABFeatures.FEAT_BONUS_BINF, false, variant),
                 Feat(ABFeatures.FEAT_FIRE_BALL_SLOW_CHANCE_100_BOSS, true), Feat(ABFeatures.FEAT_MACHINE_GUN_CHANCE_100_BOSS, true),
@@ -232,6 +232,7 @@ namespace Example
         ThrowedObject Ball(string name, float radius)
         {
             var g = Obj(name, P);
+            g.layer = 10;
             var body = Add<Rigidbody>(g);
             Add<SphereCollider>(g).radius = radius;
             Add<MeshRenderer>(g);

@@ -23,6 +23,9 @@ namespace Example
         {
             LayerMask.SetLayerName(8, "BG");
             LayerMask.SetLayerName(9, "AR");
+            // The project's collision matrix: balls pass through each other.
+            LayerMask.SetLayerName(10, "Ball");
+            Physics.IgnoreLayerCollision(10, 10);
             EngineHost.RegisterScene("Loading", BuildLoading);
             EngineHost.RegisterScene("MainScene", () => new MainScene().Build());
         }
