@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>The rules of play that the jobs rest on: score, and the order of sections in a level.</summary>
+    /// <summary>The rules of play that the jobs rest on: score, extra balls, and the order of sections in a level.</summary>
     public class PlayRulesTests : GameTest
     {
         [Fact]
@@ -67,6 +67,30 @@ namespace Tests
             Run("wait 1.5");
             Assert.Contains("SectionStarted:BigBoss_Titan", Log.ToString());
             Assert.Contains("BossLife \"5/5\"", ScreenText());
+        }
+
+        [Fact]
+        public void LeftOverBallsBecomeExtraBallsThrownBesideTheNextBalls()
+        {
+            var app = Launch();
+            Press("Play");
+            int extraThrown = 0;
+            app.coreGame.onThrowExtraBall.AddListener(() => extraThrown++);
+            Run("wait 1.5");
+            for (int i = 0; i < 20 && app.coreGame.CurrentSectionIdx == 0; i++)
+            {
+                if (!TapAt("target", "bomb"))
+                {
+                    Run("wait 0.5");
+                }
+            }
+            Assert.Equal(0, extraThrown);
+            int extra = app.coreGame.ExtraBallCount;
+            Assert.True(extra > 0);
+            Run("wait 1.5");
+            Assert.True(TapAt("bomb", "target"));
+            Assert.Equal(1, extraThrown);
+            Assert.Equal(extra - 1, app.coreGame.ExtraBallCount);
         }
     }
 }
