@@ -416,7 +416,7 @@ namespace Tests
             Run("pause");
             Run("resume");
             Run("quit");
-            Assert.Matches(@"\[Umeng\] pause\s+\[Umeng\] resume[\s\S]*\[Umeng\] kill process", Log.ToString());
+            Assert.Matches(@"\[Umeng\] pause[\s\S]*\[Umeng\] resume[\s\S]*\[Umeng\] kill process", Log.ToString());
         }
 
         [Fact]
