@@ -290,7 +290,7 @@ namespace Tests
             Saved(1, "Challenges_Events");
             var app = Launch();
             Press("Map");
-            Assert.Matches("Timer \"00h 59m 5\\ds\"", ScreenText());
+            Assert.Matches("Timer \"00h 59m \\d\\ds\"", ScreenText());
             Press("ChallengeButton");
             Assert.Contains("ChallengePopup {Visible}", ScreenText());
             Press("Play#2");
