@@ -269,7 +269,8 @@ public static class DalmevanSauce
     public static void RequestGdprApplicability(Action<bool> callback)
     {
         Init();
-        callback(_settings.GdprApplicable);
+        // The answer comes back from the SDK's server, so after this call has returned.
+        DalmevanSauceBehaviour.InvokeAfter(() => callback(_settings.GdprApplicable), 0);
     }
 
     public static void ShowGDPRSettings()
