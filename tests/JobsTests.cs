@@ -369,13 +369,17 @@ namespace Tests
             var app = Launch();
             Press("ArToggle", "toggle");
             Assert.Contains("[Permissions] granted android.permission.CAMERA", Log.ToString());
-            Assert.True(app.arDirector.IsArOn && app.arDirector.IsTracking);
+            Assert.True(app.arDirector.IsArOn);
+            Assert.False(app.arDirector.IsTracking);
             Assert.Contains("ambiance AR", ScreenText());
             Press("ArHelp");
             Assert.Contains("Point the camera at a flat surface", ScreenText());
             Press("Close");
             Press("Play");
             Run("wait 1.5");
+            Assert.Contains("Surface lost", ScreenText());
+            Run("tap 540 960");
+            Assert.True(app.arDirector.IsTracking);
             Assert.DoesNotContain("Surface lost", ScreenText());
             Press("ArToggle", "toggle");
             Assert.False(app.arDirector.IsArOn);

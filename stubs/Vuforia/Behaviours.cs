@@ -70,12 +70,31 @@ namespace Vuforia
     public class ContentPlacedEvent : UnityEvent<GameObject> { }
 
     /// <summary>
-    /// Finds the ground: a horizontal plane at this object's height, seen through the main camera.
+    /// Finds the ground: a horizontal plane at this object's height, seen through the main camera
+    /// once the camera has watched it for DetectionSeconds. A tap hit-tests, as Vuforia's anchor
+    /// input listener does.
     /// </summary>
     public class PlaneFinderBehaviour : MonoBehaviour
     {
+        private const float DetectionSeconds = 1f;
+
         public GameObject PlaneIndicator;
         public HitTestEvent OnInteractiveHitTest = new HitTestEvent();
+
+        private float startTime;
+
+        private void Awake()
+        {
+            startTime = Time.time;
+        }
+
+        private void Update()
+        {
+            if (Input.GetMouseButtonDown(0))
+            {
+                PerformHitTest(Input.mousePosition);
+            }
+        }
 
         /// <summary>
         /// Casts the camera ray through the screen point; when it meets the plane, raises
@@ -84,8 +103,9 @@ namespace Vuforia
         public void PerformHitTest(Vector2 screenPosition)
         {
             Camera cam = Camera.main;
-            if (cam == null)
+            if (cam == null || Time.time - startTime < DetectionSeconds)
             {
+                Debug.Log("[Vuforia] hit test: no ground plane found yet");
                 return;
             }
             Ray ray = cam.ScreenPointToRay(new Vector3(screenPosition.x, screenPosition.y, 0f));
