@@ -1,5 +1,4 @@
 // Stand-in for the studio toolkit's FX and AudioManager: effect copies played at a spawner, and the sound and music switches.
-using System.Collections;
 using UnityEngine;
 
 namespace TORVEVIK.UnityToolkit
@@ -47,7 +46,7 @@ namespace TORVEVIK.UnityToolkit
             {
                 copy.soundFx.Play();
             }
-            copy.StartCoroutine(copy.DestroyAfter(duration));
+            Destroy(copy.gameObject, duration);
         }
 
         /// <summary>
@@ -59,12 +58,6 @@ namespace TORVEVIK.UnityToolkit
             {
                 fx.PlayInstance(spawner, parent);
             }
-        }
-
-        private IEnumerator DestroyAfter(float seconds)
-        {
-            yield return new WaitForSeconds(seconds);
-            Destroy(gameObject);
         }
     }
 }

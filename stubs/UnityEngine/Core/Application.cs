@@ -39,54 +39,26 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>There is no browser: the URL is printed.</summary>
-        public static void OpenURL(string url) { Console.WriteLine("Application.OpenURL: " + url); }
-
-        /// <summary>Sends OnApplicationQuit; the host sees quitRequested and stops.</summary>
-        public static void Quit()
-        {
-            quitRequested = true;
-            EngineHost.SendApplicationQuit();
-        }
-
-        public static bool quitRequested { get; private set; }
     }
 
     /// <summary>Logs to the console: messages and warnings on standard output, errors on standard error.</summary>
     public static class Debug
     {
         public static void Log(object message) { Console.Out.WriteLine(message); }
-        public static void Log(object message, Object context) { Log(message); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogWarning(object message) { Console.Out.WriteLine("Warning: " + message); }
-        public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
         public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
-        public static void LogError(object message, Object context) { LogError(message); }
         public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
         public static void LogException(Exception exception) { Console.Error.WriteLine("Exception: " + exception); }
         public static void LogException(Exception exception, Object context) { LogException(exception); }
-        public static void Assert(bool condition) { if (!condition) LogError("Assertion failed"); }
-        public static void Assert(bool condition, object message) { if (!condition) LogError("Assertion failed: " + message); }
     }
 }
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        internal Scene(string name, int buildIndex) { this.name = name; this.buildIndex = buildIndex; }
-        public string name { get; }
-        public int buildIndex { get; }
-    }
-
     public static class SceneManager
     {
         /// <summary>At the end of the frame: destroys every root not kept by DontDestroyOnLoad, then runs the scene's builder.</summary>
         public static void LoadScene(string sceneName) { EngineHost.pendingScene = sceneName; }
-
-        public static void LoadScene(int sceneBuildIndex) { EngineHost.pendingScene = EngineHost.scenes[sceneBuildIndex].name; }
-
-        public static Scene GetActiveScene() { return EngineHost.activeScene; }
     }
 }

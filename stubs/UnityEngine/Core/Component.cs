@@ -11,14 +11,10 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public Transform transform { get { return gameObject.transformField; } }
         public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
-        public bool CompareTag(string tag) { return gameObject.tag == tag; }
 
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
         public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
-        public Component[] GetComponents(Type type) { return gameObject.GetComponents(type); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentInChildren<T>(includeInactive); }
-        public Component GetComponentInChildren(Type type, bool includeInactive = false) { return gameObject.GetComponentInChildren(type, includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>(bool includeInactive = false) { return gameObject.GetComponentInParent<T>(includeInactive); }
     }
@@ -92,27 +88,6 @@ namespace UnityEngine
             EngineHost.invokes.Add(new EngineHost.InvokeTimer { target = this, method = methodName, due = Time.timeAsDouble + time });
         }
 
-        public void CancelInvoke()
-        {
-            EngineHost.invokes.RemoveAll(i => i.target == (object)this);
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            EngineHost.invokes.RemoveAll(i => i.target == (object)this && i.method == methodName);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return EngineHost.invokes.Exists(i => i.target == (object)this && i.method == methodName);
-        }
-
-        public bool IsInvoking()
-        {
-            return EngineHost.invokes.Exists(i => i.target == (object)this);
-        }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class ScriptableObject : Object

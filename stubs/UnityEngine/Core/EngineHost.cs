@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine.Events;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
@@ -20,7 +19,6 @@ namespace UnityEngine
         internal static readonly List<(Object obj, double due)> timedDestroys = new List<(Object, double)>();
         internal static readonly List<(string name, Action build)> scenes = new List<(string, Action)>();
         internal static string pendingScene;
-        internal static Scene activeScene;
         static bool anyDestroyed;
 
         internal sealed class InvokeTimer { public MonoBehaviour target; public string method; public double due; }
@@ -150,11 +148,11 @@ namespace UnityEngine
             }
         }
 
-        internal static void CollectActive<T>(Type type, List<T> into, bool firstOnly)
+        internal static void CollectActive<T>(List<T> into, bool firstOnly)
         {
             foreach (var root in roots)
             {
-                if (root.Collect(type, false, root.activeSelfField, into, firstOnly)) return;
+                if (root.Collect(false, root.activeSelfField, into, firstOnly)) return;
             }
         }
 
@@ -335,9 +333,7 @@ namespace UnityEngine
         public static void RunFrame()
         {
             Time.frameCount++;
-            Time.unscaledDelta = 1f / 60f;
-            Time.unscaled += Time.unscaledDelta;
-            Time.frameDelta = Time.unscaledDelta * Time.timeScale;
+            Time.frameDelta = 1f / 60f;
             Time.frameTime += Time.frameDelta;
             ProcessStarts();
             while (Time.fixedTimeD + Time.fixedDeltaTime <= Time.frameTime + 1e-7)
@@ -372,7 +368,6 @@ namespace UnityEngine
             }
             foreach (var root in roots.ToArray()) if (!root.keepOnLoad) DestroyNow(root);
             Compact();
-            activeScene = new Scene(name, index);
             try
             {
                 scenes[index].build();
@@ -383,7 +378,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Registers the code that builds the scene of this name (its build index is the registration order).</summary>
+        /// <summary>Registers the code that builds the scene of this name.</summary>
         public static void RegisterScene(string name, Action build) { scenes.Add((name, build)); }
 
         public static void SendApplicationPause(bool paused) { SendAll("OnApplicationPause", paused); }
@@ -419,12 +414,10 @@ namespace UnityEngine
             timedDestroys.Clear();
             scenes.Clear();
             pendingScene = null;
-            activeScene = default;
             anyDestroyed = false;
-            Time.frameTime = Time.fixedTimeD = Time.unscaled = 0;
-            Time.frameDelta = Time.unscaledDelta = 0f;
+            Time.frameTime = Time.fixedTimeD = 0;
+            Time.frameDelta = 0f;
             Time.frameCount = 0;
-            Time.timeScale = 1f;
             Time.fixedDeltaTime = 0.02f;
             Time.inFixed = false;
         }
@@ -450,8 +443,8 @@ namespace UnityEngine
     /// <summary>Frame and fixed-step time; the frame is 1/60 s, the fixed step 0.02 s.</summary>
     public static class Time
     {
-        internal static double frameTime, fixedTimeD, unscaled;
-        internal static float frameDelta, unscaledDelta;
+        internal static double frameTime, fixedTimeD;
+        internal static float frameDelta;
         internal static bool inFixed;
 
         /// <summary>Inside FixedUpdate and physics: the fixed-step time.</summary>
@@ -460,12 +453,6 @@ namespace UnityEngine
         /// <summary>Inside FixedUpdate and physics: the fixed step.</summary>
         public static float deltaTime { get { return inFixed ? fixedDeltaTime : frameDelta; } }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedTime { get { return (float)fixedTimeD; } }
-        public static float unscaledTime { get { return (float)unscaled; } }
-        public static float unscaledDeltaTime { get { return unscaledDelta; } }
-        public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; internal set; }
-        /// <summary>Simulated: the frames run so far, unscaled.</summary>
-        public static float realtimeSinceStartup { get { return (float)unscaled; } }
     }
 }

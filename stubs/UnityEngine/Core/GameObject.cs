@@ -17,11 +17,6 @@ namespace UnityEngine
         /// <summary>A new active root of the scene, with a Transform.</summary>
         public GameObject(string name) : this(name, true) { }
 
-        public GameObject(string name, params Type[] components) : this(name, true)
-        {
-            foreach (var type in components) AddComponent(type);
-        }
-
         internal GameObject(string name, bool inScene)
         {
             this.name = name;
@@ -48,8 +43,6 @@ namespace UnityEngine
                 return true;
             }
         }
-
-        public bool CompareTag(string tag) { return this.tag == tag; }
 
         /// <summary>Changes activeSelf; Awake/OnEnable or OnDisable run on the part of the hierarchy whose state changes.</summary>
         public void SetActive(bool value)
@@ -107,32 +100,18 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public Component[] GetComponents(Type type)
-        {
-            var list = new List<Component>();
-            foreach (var c in components) if (type.IsInstanceOfType(c)) list.Add(c);
-            return list.ToArray();
-        }
-
         /// <summary>Depth first, this object first; inactive objects only when asked.</summary>
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             var list = new List<T>();
-            Collect(null, includeInactive, activeInHierarchy, list, true);
+            Collect(includeInactive, activeInHierarchy, list, true);
             return list.Count > 0 ? list[0] : default;
-        }
-
-        public Component GetComponentInChildren(Type type, bool includeInactive = false)
-        {
-            var list = new List<Component>();
-            Collect(type, includeInactive, activeInHierarchy, list, true);
-            return list.Count > 0 ? list[0] : null;
         }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var list = new List<T>();
-            Collect(null, includeInactive, activeInHierarchy, list, false);
+            Collect(includeInactive, activeInHierarchy, list, false);
             return list.ToArray();
         }
 
@@ -146,19 +125,19 @@ namespace UnityEngine
             return default;
         }
 
-        /// <summary>Adds this object's and its descendants' components of type T (and of type, when given), active ones unless includeInactive.</summary>
-        internal bool Collect<T>(Type type, bool includeInactive, bool active, List<T> into, bool firstOnly)
+        /// <summary>Adds this object's and its descendants' components of type T, active ones unless includeInactive.</summary>
+        internal bool Collect<T>(bool includeInactive, bool active, List<T> into, bool firstOnly)
         {
             if (!active && !includeInactive) return false;
             foreach (var c in components)
             {
-                if (!(c is T t) || (type != null && !type.IsInstanceOfType(c))) continue;
+                if (!(c is T t)) continue;
                 into.Add(t);
                 if (firstOnly) return true;
             }
             foreach (var child in transformField.children)
             {
-                if (child.gameObject.Collect(type, includeInactive, active && child.gameObject.activeSelfField, into, firstOnly)) return true;
+                if (child.gameObject.Collect(includeInactive, active && child.gameObject.activeSelfField, into, firstOnly)) return true;
             }
             return false;
         }
@@ -167,7 +146,7 @@ namespace UnityEngine
         public static GameObject Find(string name)
         {
             var list = new List<Transform>();
-            EngineHost.CollectActive(null, list, false);
+            EngineHost.CollectActive(list, false);
             foreach (var t in list) if (t.gameObject.name == name) return t.gameObject;
             return null;
         }

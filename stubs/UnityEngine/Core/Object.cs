@@ -65,7 +65,7 @@ namespace UnityEngine
             return Clone(original, parent, 2, position, rotation);
         }
 
-            /// <summary>place: 0 keeps the local values, 1 the original's world position and rotation, 2 the given ones.</summary>
+        /// <summary>place: 0 keeps the local values, 1 the original's world position and rotation, 2 the given ones.</summary>
         static T Clone<T>(T original, Transform parent, int place, Vector3 position, Quaternion rotation) where T : Object
         {
             if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
@@ -124,8 +124,6 @@ namespace UnityEngine
             }
         }
 
-        public static void DestroyImmediate(Object obj) { EngineHost.DestroyNow(obj); }
-
         /// <summary>Keeps the object's root hierarchy alive across SceneManager.LoadScene.</summary>
         public static void DontDestroyOnLoad(Object target)
         {
@@ -138,14 +136,7 @@ namespace UnityEngine
         public static T FindObjectOfType<T>() where T : Object
         {
             var list = new List<T>();
-            EngineHost.CollectActive(null, list, true);
-            return list.Count > 0 ? list[0] : null;
-        }
-
-        public static Object FindObjectOfType(Type type)
-        {
-            var list = new List<Component>();
-            EngineHost.CollectActive(type, list, true);
+            EngineHost.CollectActive(list, true);
             return list.Count > 0 ? list[0] : null;
         }
 
@@ -153,14 +144,7 @@ namespace UnityEngine
         public static T[] FindObjectsOfType<T>() where T : Object
         {
             var list = new List<T>();
-            EngineHost.CollectActive(null, list, false);
-            return list.ToArray();
-        }
-
-        public static Object[] FindObjectsOfType(Type type)
-        {
-            var list = new List<Component>();
-            EngineHost.CollectActive(type, list, false);
+            EngineHost.CollectActive(list, false);
             return list.ToArray();
         }
     }

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum Space { World = 0, Self = 1 }
-
     public class Transform : Component, IEnumerable
     {
         internal Vector3 localPositionField;
@@ -19,7 +17,6 @@ namespace UnityEngine
         public Vector3 localPosition { get { return localPositionField; } set { localPositionField = value; } }
         public Quaternion localRotation { get { return localRotationField; } set { localRotationField = value; } }
         public Vector3 localScale { get { return localScaleField; } set { localScaleField = value; } }
-        public Vector3 localEulerAngles { get { return localRotationField.eulerAngles; } set { localRotationField = Quaternion.Euler(value); } }
 
         public Vector3 position
         {
@@ -33,14 +30,10 @@ namespace UnityEngine
             set { localRotationField = parentField == null ? value : Quaternion.Inverse(parentField.rotation) * value; }
         }
 
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-
         /// <summary>The scale composed through the parents (rotation skew ignored).</summary>
         public Vector3 lossyScale { get { return parentField == null ? localScaleField : Mul(parentField.lossyScale, localScaleField); } }
 
         public Vector3 forward { get { return rotation * Vector3.forward; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
 
         public void SetPositionAndRotation(Vector3 position, Quaternion rotation)
         {
@@ -58,26 +51,6 @@ namespace UnityEngine
         {
             Vector3 inParent = parentField == null ? p : parentField.InverseTransformPoint(p);
             return Div(Quaternion.Inverse(localRotationField) * (inParent - localPositionField), localScaleField);
-        }
-
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-
-        public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
-        {
-            if (relativeTo == Space.Self) localRotationField = localRotationField * Quaternion.Euler(eulers);
-            else rotation = Quaternion.Euler(eulers) * rotation;
-        }
-
-        public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo = Space.Self) { Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo); }
-
-        public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
-        public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
-
-        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
-        {
-            Vector3 d = worldPosition - position;
-            if (d.x != 0f || d.y != 0f || d.z != 0f) rotation = Quaternion.LookRotation(d, worldUp);
         }
 
         internal static Vector3 Mul(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
@@ -101,9 +74,6 @@ namespace UnityEngine
                 return t;
             }
         }
-
-        public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
 
         /// <summary>Iterates over a snapshot of the children.</summary>
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
@@ -149,8 +119,6 @@ namespace UnityEngine
         IList Siblings() { return parentField != null ? (IList)parentField.children : EngineHost.roots; }
         object Self() { return parentField != null ? (object)this : gameObject; }
 
-        public int GetSiblingIndex() { return Siblings().IndexOf(Self()); }
-
         public void SetSiblingIndex(int index)
         {
             IList list = Siblings();
@@ -160,7 +128,6 @@ namespace UnityEngine
         }
 
         public void SetAsFirstSibling() { SetSiblingIndex(0); }
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
         /// <summary>The child with this name; a path "a/b" goes down several levels.</summary>
         public Transform Find(string n)
@@ -174,12 +141,6 @@ namespace UnityEngine
                 t = next;
             }
             return t;
-        }
-
-        public bool IsChildOf(Transform parent)
-        {
-            for (Transform t = this; t != null; t = t.parentField) if (t == parent) return true;
-            return false;
         }
 
         internal void CopyFrom(Transform src)

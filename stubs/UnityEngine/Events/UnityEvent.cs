@@ -16,8 +16,6 @@ namespace UnityEngine.Events
         internal List<Delegate> persistent = new List<Delegate>();
         internal List<Delegate> runtime = new List<Delegate>();
 
-        public int GetPersistentEventCount() { return persistent.Count; }
-
         /// <summary>Removes the listeners added by AddListener; persistent ones stay.</summary>
         public void RemoveAllListeners() { runtime.Clear(); }
 
@@ -53,7 +51,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { runtime.Add(call); }
-        public void RemoveListener(UnityAction call) { runtime.Remove(call); }
         public void Invoke() { foreach (var d in Calls()) ((UnityAction)d)?.Invoke(); }
     }
 
@@ -61,7 +58,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { runtime.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { runtime.Remove(call); }
         public void Invoke(T0 arg0) { foreach (var d in Calls()) ((UnityAction<T0>)d)?.Invoke(arg0); }
     }
 
@@ -69,7 +65,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0, T1> : UnityEventBase
     {
         public void AddListener(UnityAction<T0, T1> call) { runtime.Add(call); }
-        public void RemoveListener(UnityAction<T0, T1> call) { runtime.Remove(call); }
         public void Invoke(T0 arg0, T1 arg1) { foreach (var d in Calls()) ((UnityAction<T0, T1>)d)?.Invoke(arg0, arg1); }
     }
 
@@ -77,7 +72,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0, T1, T2> : UnityEventBase
     {
         public void AddListener(UnityAction<T0, T1, T2> call) { runtime.Add(call); }
-        public void RemoveListener(UnityAction<T0, T1, T2> call) { runtime.Remove(call); }
         public void Invoke(T0 arg0, T1 arg1, T2 arg2) { foreach (var d in Calls()) ((UnityAction<T0, T1, T2>)d)?.Invoke(arg0, arg1, arg2); }
     }
 
@@ -85,7 +79,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0, T1, T2, T3> : UnityEventBase
     {
         public void AddListener(UnityAction<T0, T1, T2, T3> call) { runtime.Add(call); }
-        public void RemoveListener(UnityAction<T0, T1, T2, T3> call) { runtime.Remove(call); }
         public void Invoke(T0 arg0, T1 arg1, T2 arg2, T3 arg3) { foreach (var d in Calls()) ((UnityAction<T0, T1, T2, T3>)d)?.Invoke(arg0, arg1, arg2, arg3); }
     }
 }

@@ -40,25 +40,12 @@ namespace UnityEngine
         /// <summary>Host API: names a layer (0..31), as the project's tag and layer settings do.</summary>
         public static void SetLayerName(int layer, string name) { names[layer] = name; }
 
-        public static string LayerToName(int layer) => names.TryGetValue(layer, out string n) ? n : "";
-
         /// <summary>Layer index of the name, -1 when no layer has it.</summary>
         public static int NameToLayer(string layerName)
         {
             foreach (var kv in names)
                 if (kv.Value == layerName) return kv.Key;
             return -1;
-        }
-
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (string n in layerNames)
-            {
-                int l = NameToLayer(n);
-                if (l != -1) mask |= 1 << l;
-            }
-            return mask;
         }
     }
 }

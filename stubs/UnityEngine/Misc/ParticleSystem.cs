@@ -98,9 +98,7 @@ namespace UnityEngine
         public struct Particle
         {
             public Vector3 position { get; set; }
-            public Vector3 velocity { get; set; }
             public float remainingLifetime { get; set; }
-            public float startLifetime { get; set; }
             public uint randomSeed { get; set; }
         }
     }

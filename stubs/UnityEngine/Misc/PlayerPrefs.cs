@@ -1,4 +1,4 @@
-// Stand-in for Unity's PlayerPrefs: int, float and string values kept in a JSON file under Application.persistentDataPath.
+// Stand-in for Unity's PlayerPrefs: int and string values kept in a JSON file under Application.persistentDataPath.
 using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
@@ -10,7 +10,6 @@ namespace UnityEngine
         internal sealed class Store
         {
             public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
-            public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float>();
             public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
         }
 
@@ -34,14 +33,12 @@ namespace UnityEngine
             }
         }
 
-        public static bool HasKey(string key) => Data.ints.ContainsKey(key) || store.floats.ContainsKey(key) || store.strings.ContainsKey(key);
+        public static bool HasKey(string key) => Data.ints.ContainsKey(key) || store.strings.ContainsKey(key);
 
         public static int GetInt(string key, int defaultValue = 0) => Data.ints.TryGetValue(key, out int v) ? v : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) => Data.floats.TryGetValue(key, out float v) ? v : defaultValue;
         public static string GetString(string key, string defaultValue = "") => Data.strings.TryGetValue(key, out string v) ? v : defaultValue;
 
         public static void SetInt(string key, int value) { Remove(key); store.ints[key] = value; Save(); }
-        public static void SetFloat(string key, float value) { Remove(key); store.floats[key] = value; Save(); }
         public static void SetString(string key, string value) { Remove(key); store.strings[key] = value; Save(); }
 
         public static void DeleteKey(string key) { Remove(key); Save(); }
@@ -49,7 +46,6 @@ namespace UnityEngine
         public static void DeleteAll()
         {
             Data.ints.Clear();
-            store.floats.Clear();
             store.strings.Clear();
             Save();
         }
@@ -65,7 +61,6 @@ namespace UnityEngine
         private static void Remove(string key)
         {
             Data.ints.Remove(key);
-            store.floats.Remove(key);
             store.strings.Remove(key);
         }
     }

@@ -37,8 +37,6 @@ namespace UnityEngine
         public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
 
         public void Sleep() { sleeping = true; vel = angVel = Vector3.zero; }
-        public void WakeUp() { sleeping = false; }
-        public bool IsSleeping() => sleeping;
 
         public void MovePosition(Vector3 p) { transform.position = p; }
         public void MoveRotation(Quaternion q) { transform.rotation = q; }
