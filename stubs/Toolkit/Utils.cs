@@ -102,7 +102,7 @@ namespace TORVEVIK.UnityToolkit
             }
             if (total <= 0f)
             {
-                return pool[random.Next(pool.Count)].element;
+                return random.ListElem(pool).element;
             }
             double draw = random.NextDouble() * total;
             foreach (TElem e in pool)

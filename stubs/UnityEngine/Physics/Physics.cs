@@ -24,11 +24,9 @@ namespace UnityEngine
         /// <summary>Layer pairs that never collide (the project's layer collision matrix).</summary>
         private static HashSet<int> ignoredLayerPairs = new HashSet<int>();
 
-        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
-        {
-            int key = Mathf.Min(layer1, layer2) * 32 + Mathf.Max(layer1, layer2);
-            if (ignore) ignoredLayerPairs.Add(key); else ignoredLayerPairs.Remove(key);
-        }
+        public static void IgnoreLayerCollision(int layer1, int layer2) { ignoredLayerPairs.Add(LayerPair(layer1, layer2)); }
+
+        private static int LayerPair(int a, int b) => Mathf.Min(a, b) * 32 + Mathf.Max(a, b);
 
         private static HashSet<long> previousOverlaps = new HashSet<long>();
         private static Dictionary<long, (Rigidbody, Rigidbody)> previousTouches = new Dictionary<long, (Rigidbody, Rigidbody)>();
@@ -88,8 +86,7 @@ namespace UnityEngine
                 {
                     Entry b = entries[j];
                     if (a.body is null ? b.body is null : ReferenceEquals(a.body, b.body)) continue;
-                    int la = a.col.gameObject.layer, lb = b.col.gameObject.layer;
-                    if (ignoredLayerPairs.Contains(Mathf.Min(la, lb) * 32 + Mathf.Max(la, lb))) continue;
+                    if (ignoredLayerPairs.Contains(LayerPair(a.col.gameObject.layer, b.col.gameObject.layer))) continue;
                     if (!Touch(a, b, out Vector3 n, out float depth)) continue;
                     int ia = a.col.GetInstanceID(), ib = b.col.GetInstanceID();
                     long key = ia < ib ? ((long)ia << 32) | (uint)ib : ((long)ib << 32) | (uint)ia;
