@@ -38,6 +38,9 @@ namespace Tests
             int score = app.coreGame.Score;
             Assert.True(score > 0);
             var screen = ScreenText();
+            Assert.Contains("ScorePop(Clone) x", screen);
+            Assert.Contains("\"+\" \"10\"", screen);
+            Assert.Contains("Message \"Great!\"", screen);
             Assert.Contains("LevelClearedCurrency(Clone)", screen);
             Assert.Contains($"Score \"{score}\"", screen);
             Assert.Contains("CurrencyWon \"15\"", screen);

@@ -91,6 +91,8 @@ namespace Tests
             Assert.True(TapAt("bomb", "target"));
             Assert.Equal(1, extraThrown);
             Assert.Equal(extra - 1, app.coreGame.ExtraBallCount);
+            Assert.Contains(UnityEngine.Object.FindObjectsOfType<AmbianceBallMat>(),
+                m => m.extra && m.GetComponent<UnityEngine.MeshRenderer>().sharedMaterial == AmbianceController.Instance.ExtraBallMat);
         }
     }
 }

@@ -1,12 +1,12 @@
-// Stand-in for the studio toolkit's PoolsManager: inactive copies of prefabs placed under a parent, released together.
+// Stand-in for the studio toolkit's PoolsManager: copies of prefabs placed under a parent, released together.
 using System.Collections.Generic;
 using UnityEngine;
 
 namespace TORVEVIK.UnityToolkit.Pooling
 {
     /// <summary>
-    /// Copies are made under a kept inactive holder, so no Awake runs before the caller activates
-    /// them under their parent.
+    /// Copies are made as Object.Instantiate gives them, so callers can reach into a copy before
+    /// their SetActive(true); released copies go under a kept inactive holder until destroyed.
     /// </summary>
     public static class PoolsManager
     {
@@ -28,13 +28,12 @@ namespace TORVEVIK.UnityToolkit.Pooling
         }
 
         /// <summary>
-        /// An inactive copy of prefab under parent, with the prefab's local placement.
+        /// A copy of prefab under parent, with the prefab's local placement, active when the
+        /// prefab is.
         /// </summary>
         public static T InstantiatePrefab<T>(this T prefab, Transform parent) where T : Component
         {
-            T copy = Object.Instantiate(prefab, Holder);
-            copy.gameObject.SetActive(false);
-            copy.transform.SetParent(parent, false);
+            T copy = Object.Instantiate(prefab, parent);
             pooled.Add(copy.gameObject);
             return copy;
         }
