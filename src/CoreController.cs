@@ -312,8 +312,8 @@ public class CoreController : MonoBehaviour {
 
     public void Go()
     {
-        SectionStarted();
         onGameStarted.Invoke();
+        SectionStarted();
     }
 
     [ContextMenu("RESET LEVEL")]

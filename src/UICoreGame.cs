@@ -170,6 +170,7 @@ public class UICoreGame : UIMenu
         {
             SpawnNewLevel();
             CreateSections();
+            RefreshSlots();
         }
         else
         {

@@ -33,7 +33,10 @@ namespace Tests
         {
             var app = Launch();
             Press("Play");
-            Assert.Contains("CoreGame {Visible}", ScreenText());
+            var started = ScreenText();
+            Assert.Contains("CoreGame {Visible}", started);
+            Assert.Contains("Text \"LEVEL\"\n  Count \"1\"", started);
+            Assert.Contains("ShootTuto", started);
             Assert.True(PlayLevel(app));
             int score = app.coreGame.Score;
             Assert.True(score > 0);
@@ -53,6 +56,7 @@ namespace Tests
             Assert.Contains("Level:0:Started", Log.ToString());
             Assert.Contains("Level:1:Won", Log.ToString());
             Assert.Contains("Level \"2\"", ScreenText());
+            Assert.Contains("Count \"2\"", ScreenText());
         }
 
         /// <summary>Throws every ball of the section at the sky.</summary>
