@@ -106,13 +106,17 @@ public class AnalyticsController : MonoBehaviour {
             Debug.LogException(e);
         }
 
-        // The win is reported once, when the last section ends, under the level number.
+        // The win is reported once, when the last section ends, under the level number; a
+        // challenge's win is its Completed event.
         if (app.coreGame.IsLastSection)
         {
             try
             {
                 DalmevanSauce.OnGameFinished(true, app.coreGame.Score);
-                GameAnalyticsSDK.GameAnalytics.NewDesignEvent("Level:" + app.GetPlayerLevel() + ":Won");
+                if (app.coreGame.CurrentChallenge == null)
+                {
+                    GameAnalyticsSDK.GameAnalytics.NewDesignEvent("Level:" + app.GetPlayerLevel() + ":Won");
+                }
             }
             catch (System.Exception e)
             {

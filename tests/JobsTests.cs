@@ -307,6 +307,7 @@ namespace Tests
             Assert.True(PlayLevel(app, 80));
             Assert.True(app.challengeEventsController.CurrentEventDone());
             Assert.Equal(1, Progress(app, "challenges_3"));
+            Assert.DoesNotContain(":Won", Log.ToString());
             Assert.Equal(1, app.GetPlayerLevel());
             Press("Continue");
             Assert.Contains("SagaMap {Visible}", ScreenText());
