@@ -369,7 +369,7 @@ public class CoreController : MonoBehaviour {
         }
         // This runs for every branch, including forced and challenge sections, so those also count
         // as used for later random draws.
-        levelPreviousSection.Add(CurrentSection);
+        levelPreviousSection.Add(currentSectionPrefab);
     }
 
     /// <summary>

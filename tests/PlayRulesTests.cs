@@ -94,5 +94,26 @@ namespace Tests
             Assert.Contains(UnityEngine.Object.FindObjectsOfType<AmbianceBallMat>(),
                 m => m.extra && m.GetComponent<UnityEngine.MeshRenderer>().sharedMaterial == AmbianceController.Instance.ExtraBallMat);
         }
+
+        [Fact]
+        public void SectionsDrawnAtRandomDoNotRepeatWithinALevel()
+        {
+            Saved(2);
+            var app = Launch();
+            app.coreGame.coreDef.defaultLevels[2].sectionCount = 4;
+            Press("Play");
+            for (int seed = 1; seed <= 10; seed++)
+            {
+                app.coreGame.SetCurrentLevelIdx(2, seed);
+                app.coreGame.Warmup();
+                var drawn = new List<string> { app.coreGame.CurrentSection.name };
+                for (int i = 1; i < 3; i++)
+                {
+                    app.coreGame.StartNextSection();
+                    drawn.Add(app.coreGame.CurrentSection.name);
+                }
+                Assert.Equal(3, drawn.Distinct().Count());
+            }
+        }
     }
 }
