@@ -68,6 +68,9 @@ public class SocialController : MonoBehaviour
     {
         Debug.Log("Social auth result " + success.ToString());
 
+        if (success)
+            Social.Active.LoadAchievements(LoadAchievementsCallback);
+
         OnAuthChanged?.Invoke();
     }
 

@@ -366,6 +366,9 @@ namespace Tests
             Press("Confirm");
             Press("Leaderboard");
             Assert.Contains($"CgkI_best_score: best {app.GetBestScore()}", Log.ToString());
+            app.socialController.ReportAchievement("score_500", 50);
+            app.socialController.ShowAchievements();
+            Assert.Contains("score_500: 50%", Log.ToString());
             Press("Settings");
             Press("Gdpr");
             Assert.Contains("GDPR settings: applies: True, answered: True, consent given: True", Log.ToString());

@@ -32,6 +32,7 @@ namespace UnityEngine.SocialPlatforms
         void Authenticate(ILocalUser user, Action<bool, string> callback);
         void ReportScore(long score, string board, Action<bool> callback);
         void ReportProgress(string achievementID, double progress, Action<bool> callback);
+        void LoadAchievements(Action<IAchievement[]> callback);
         void ShowAchievementsUI();
         void ShowLeaderboardUI();
     }
@@ -52,6 +53,12 @@ namespace UnityEngine.SocialPlatforms
                 authenticated = true;
                 callback?.Invoke(true, null);
             }
+        }
+
+        private class Achievement : IAchievement
+        {
+            public string id { get; set; }
+            public double percentCompleted { get; set; }
         }
 
         private readonly LocalUser user = new LocalUser();
@@ -91,6 +98,12 @@ namespace UnityEngine.SocialPlatforms
             this.progress.TryGetValue(achievementID, out double previous);
             this.progress[achievementID] = Math.Max(previous, progress);
             callback?.Invoke(true);
+        }
+
+        /// <summary>The achievements that have progress, with it.</summary>
+        public void LoadAchievements(Action<IAchievement[]> callback)
+        {
+            callback?.Invoke(progress.Select(p => (IAchievement)new Achievement { id = p.Key, percentCompleted = p.Value }).ToArray());
         }
 
         public void ShowLeaderboardUI()
