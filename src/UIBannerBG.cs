@@ -37,6 +37,8 @@ public class UIBannerBG: MonoBehaviour
     {
         // True when the player is not premium, and only then is either background shown.
         bool noAds = !DalmevanSauce.IsPremium();
+        lastWidth = Screen.width;
+        lastHeight = Screen.height;
 
         targetDefault.gameObject.SetActive(noAds && !IsPhoneX());
         targetIphoneX.gameObject.SetActive(noAds && IsPhoneX());

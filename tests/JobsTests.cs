@@ -335,7 +335,9 @@ namespace Tests
         public void PremiumIsRefusedUnpaidThenBoughtRestoredAndDisabled()
         {
             var app = Launch();
+            Screen.SetResolution(1080, 2340, false);
             Press("NoAds");
+            Assert.True(Object.FindObjectOfType<UIBannerBG>().transform.Find("IphoneX").gameObject.activeSelf);
             Assert.Contains("payment declined", Log.ToString());
             Assert.Contains("Purchase failure PaymentDeclined", Log.ToString());
             Assert.False(DalmevanSauce.IsPremium());
