@@ -53,10 +53,10 @@ public class UISagaMap : MonoBehaviour
         int zoneLevel = 0;
         while(zoneLevel <= goalLevel)
         {
-            SagaMapZoneDef zone = app.metaDef.mapZones[currentMapZone];
+            SagaMapZoneDef zone = app.metaDef.mapZones[currentMapZone % app.metaDef.mapZones.Count];
 
             zoneLevel += zone.levelCount;
-            currentMapZone = (currentMapZone + 1) % app.metaDef.mapZones.Count;
+            currentMapZone++;
         }
 
         // Purge all previous levels

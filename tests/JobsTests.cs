@@ -289,6 +289,10 @@ namespace Tests
             Assert.DoesNotContain("SagaMap", ScreenText());
             Press("Map");
             Assert.Contains("SagaMap {Visible}", ScreenText());
+            Saved(20, "Saga_Map");
+            Launch();
+            Press("Map");
+            Assert.True(Object.FindObjectsOfType<UILevelButton>().Length > 20);
         }
 
         [Fact]
