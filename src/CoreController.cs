@@ -761,7 +761,7 @@ public class CoreController : MonoBehaviour {
             if (MachineGunBallCount > 0 && nextMachineGunBallTime > 0f && nextMachineGunBallTime <= Time.time) {
                 FireMachineGun(currentAimDir);
             }
-            if (CurrentSection.autoFire && nextAutofireTime > 0f && nextAutofireTime <= Time.time) {
+            if (CurrentSection.autoFire && nextAutofireTime > 0f && nextAutofireTime <= Time.time && (RemainingBallCount > 0 || CurrentSection.ballCount < 0)) {
                 FireAuto(currentAimDir);
             }
         } else if (CurrentState == GameState.SECTION_TRANSITION_IN && Time.time >= nextStateTime) {

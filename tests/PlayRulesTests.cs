@@ -115,5 +115,18 @@ namespace Tests
                 Assert.Equal(3, drawn.Distinct().Count());
             }
         }
+
+        [Fact]
+        public void AutoFireStopsWhenTheBallsRunOutAndTheGameEnds()
+        {
+            var app = Launch();
+            Press("Play");
+            Run("wait 1.5");
+            app.coreGame.CurrentSection.autoFire = true;
+            Run("tap 540 1850");
+            Run("wait 5");
+            Assert.Equal(0, app.coreGame.RemainingBallCount);
+            Assert.Equal(CoreController.GameState.GAME_OVER, app.coreGame.CurrentState);
+        }
     }
 }
