@@ -685,7 +685,7 @@ public class CoreController : MonoBehaviour {
             onThrowExtraBall.Invoke();
         }
 
-        // The value -1 marks "no ball thrown since activation". ActivateSection resets it.
+        // The value -1 marks "no ball thrown since activation". ActivateSection and Continue reset it.
         if (firstBallTime == -1f) {
             firstBallTime = Time.time;
         }
@@ -799,8 +799,9 @@ public class CoreController : MonoBehaviour {
     public void Continue()
     {
         // Continue adds balls rather than setting them, and it returns straight to STARTED without
-        // any transition delay.
+        // any transition delay. The section timer starts again with the next ball.
         RemainingBallCount += coreDef.continueBallCount;
+        firstBallTime = -1f;
         CurrentState = GameState.STARTED;
         onGameContinued.Invoke();
         ContinueUsed = true;

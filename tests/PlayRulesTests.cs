@@ -128,5 +128,25 @@ namespace Tests
             Assert.Equal(0, app.coreGame.RemainingBallCount);
             Assert.Equal(CoreController.GameState.GAME_OVER, app.coreGame.CurrentState);
         }
+
+        [Fact]
+        public void ContinueAfterATimedSectionRanOutRestartsItsTimer()
+        {
+            var app = Launch();
+            Press("Play");
+            Press("DebugToggle");
+            Run("type SectionInput Timed");
+            Press("SearchSection");
+            Press("Timed_Rush");
+            Press("Close");
+            Run("wait 1.5");
+            Run("tap 540 1850");
+            Run("wait 13");
+            Assert.Equal(CoreController.GameState.GAME_OVER, app.coreGame.CurrentState);
+            Press("Continue");
+            Run("wait 1");
+            Assert.Equal(CoreController.GameState.STARTED, app.coreGame.CurrentState);
+            Assert.Contains("SectionTimer \"12.0s\"", ScreenText());
+        }
     }
 }
