@@ -17,7 +17,7 @@ public class ARCamFollower : MonoBehaviour
 		follower = followingCamTransform;
 		followerCam = followingCam;
 		// Position and projection are captured so Stop can restore the game camera after AR mode.
-		originialPos = followingCamTransform.transform.position;
+		originialPos = followingCamTransform.transform.localPosition;
 		originalProjMatrix = followingCam.projectionMatrix;
 	}
 
