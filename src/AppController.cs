@@ -235,6 +235,7 @@ public class AppController : MonoBehaviour, IPurchaseDelegate
         // Wipes every PlayerPrefs key, including the cohort and premium flags, before the saved
         // data is reset.
         PlayerPrefs.DeleteAll();
+        ABFeaturesController.Instance.ClearCache();
 
         savedDataController.ResetData();
         challengeEventsController.Init();
