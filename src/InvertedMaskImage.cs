@@ -17,6 +17,6 @@ public class InvertedMaskImage : Image
         // NotEqual makes the image draw only where the stencil mask is not set, inverting the
         // mask.
         mat.SetInt("_StencilComp", (int)UnityEngine.Rendering.CompareFunction.NotEqual);
-        mat.renderQueue += 1;
+        mat.renderQueue += renderQueueAdd;
     }
 }
