@@ -229,7 +229,7 @@ public class UICoreGame : UIMenu
         // Width and height are set to the same value, so the mask stays square as it shrinks.
         float newSize = ratio * endGameMaskFullSize;
         endGameMask.sizeDelta = new Vector2(newSize, newSize);
-        maskImage.color = Color.Lerp(maskStartColor, maskEndColor, ratio);
+        maskImage.color = Color.Lerp(maskEndColor, maskStartColor, ratio);
     }
 
     [Header("Fire mode")]
