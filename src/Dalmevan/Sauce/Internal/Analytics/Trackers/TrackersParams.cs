@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Net;
 
 namespace Dalmevan.Sauce.Internal.Analytics.Trackers
 {
@@ -11,14 +12,14 @@ namespace Dalmevan.Sauce.Internal.Analytics.Trackers
 
         /// <summary>
         /// Builds the query part, e.g. "?event_name=app_open&amp;platform=android". Throws when
-        /// event_name is empty; entries with an empty key are skipped.
+        /// event_name is empty; entries with an empty key are skipped. Values are URL-encoded.
         /// </summary>
         override public string ToString()
         {
             string queryString = "?";
 
             if (!string.IsNullOrEmpty(event_name)) {
-                queryString += "event_name=" + event_name;
+                queryString += "event_name=" + WebUtility.UrlEncode(event_name);
             } else {
                 throw new Exception("Parameter: event_name is mandatory.");
             }
@@ -26,7 +27,7 @@ namespace Dalmevan.Sauce.Internal.Analytics.Trackers
             foreach (KeyValuePair<string, string> pair in parameters) {
                 if (!string.IsNullOrEmpty(pair.Key))
                 {
-                    queryString += "&" + pair.Key + "=" + pair.Value;
+                    queryString += "&" + pair.Key + "=" + WebUtility.UrlEncode(pair.Value);
                 }
             }
             return queryString;
