@@ -51,6 +51,8 @@ public class HitTarget : MonoBehaviour
 
     public int RemainingHitCount { get; private set; }
 
+    private float baseMass;
+
     public void Awake()
     {
         // Bodies start kinematic so the stack holds still until Activate; breakable pieces are
@@ -66,6 +68,7 @@ public class HitTarget : MonoBehaviour
         }
 
         if (body) body.isKinematic = true;
+        if (body) baseMass = body.mass;
     }
 
     public void OverrideHitCount (int newHitCount)
@@ -125,9 +128,9 @@ public class HitTarget : MonoBehaviour
         if (!body) return;
 
         var scale = transform.lossyScale;
-        // Scales the current body mass by volume, e.g. modifier 1, mass 2, scale (2,1,1) gives 4;
-        // repeated calls multiply again.
-        var m = coreDef.targetsMassModifier * body.mass * scale.x * scale.y * scale.z;
+        // Scales the body's starting mass by volume, e.g. modifier 1, mass 2, scale (2,1,1) gives 4;
+        // repeated calls give the same mass at the same scale.
+        var m = coreDef.targetsMassModifier * baseMass * scale.x * scale.y * scale.z;
         body.mass = m;
     }
 
