@@ -2,7 +2,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>The three faults of issue 5: each test fails while its fault is in src/.</summary>
+    /// <summary>Double currency, the menu's leaderboard button and the challenge count at start.</summary>
     public class FaultTests : GameTest
     {
         [Fact]
