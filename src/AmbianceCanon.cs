@@ -10,7 +10,7 @@ public class AmbianceCanon : MonoBehaviour {
         MeshRenderer renderer = GetComponent<MeshRenderer>();
         if (renderer != null)
         {
-            renderer.sharedMaterial = AmbianceController.Instance.CanonMatRef;
+            renderer.sharedMaterial = AmbianceController.Instance.CanonMat;
         }
     }
 	

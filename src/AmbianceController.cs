@@ -64,7 +64,7 @@ public class AmbianceController : UniqueInstance<AmbianceController>
     public Material BallMat { get; private set; }
     public Material ExtraBallMat { get; private set; }
 
-    public Material CanonMatRef { get; private set; }
+    public Material CanonMat { get; private set; }
 
     public Material[] TargetsMat { get; private set; }
 
@@ -119,7 +119,7 @@ public class AmbianceController : UniqueInstance<AmbianceController>
         // Copies, so recolouring never writes into the reference assets.
         BallMat = new Material(ballMatRef);
         ExtraBallMat = new Material(extraBallMatRef);
-        CanonMatRef = new Material(canonMatRef);
+        CanonMat = new Material(canonMatRef);
         GlassTargetsMat = new Material(glassTargetMatRef);
         WallMat = new Material(wallMatRef);
 
@@ -197,8 +197,7 @@ public class AmbianceController : UniqueInstance<AmbianceController>
         {
             // Swaps to the boss look of the current ambiance. After this, LastAmbiance is the
             // variant itself.
-            AmbianceDef def = LastAmbiance.bossVariant;
-            SetAmbiance(def);
+            SetAmbiance(LastAmbiance.bossVariant);
         }
     }
 
@@ -225,7 +224,7 @@ public class AmbianceController : UniqueInstance<AmbianceController>
     /// <summary>
     /// The pick is uniformly random, so the same look can come up on consecutive levels.
     /// </summary>
-    public void UpdateAmbiance(int index)
+    public void UpdateAmbiance(int level)
     {
         var listToUse = GetAmbiancesPool();
 
@@ -327,10 +326,10 @@ public class AmbianceController : UniqueInstance<AmbianceController>
                 else
                 {
                     // si la texture n'est pas précisée on prend la texture par défaut de reference dans l'ambiance controller
-                    var colorDef = specialsMatRef.Find(d => d.id == sc.id);
-                    if (colorDef != null)
+                    var specialMatDef = specialsMatRef.Find(d => d.id == sc.id);
+                    if (specialMatDef != null)
                     {
-                        mat.mainTexture = colorDef.materialRef.mainTexture;
+                        mat.mainTexture = specialMatDef.materialRef.mainTexture;
                     }
                 }
             }
@@ -361,8 +360,8 @@ public class AmbianceController : UniqueInstance<AmbianceController>
     /// </summary>
     private void ApplyCanonSkin(CanonSkinDef skinDef)
     {
-        CanonMatRef.mainTexture = skinDef.canonTexture;
-        CanonMatRef.color = skinDef.canonColor;
+        CanonMat.mainTexture = skinDef.canonTexture;
+        CanonMat.color = skinDef.canonColor;
 
         BallMat.color = ForcedBallSkin != null ? ForcedBallSkin.ballsColor : skinDef.ballsColor;
         BallMat.mainTexture = ForcedBallSkin != null ? ForcedBallSkin.ballsTexture : skinDef.ballsTexture;

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Plain data holder for one game's outcome, with no logic.
 /// </summary>
-public class GameResultcorecon
+public class GameResult
 {
 	public int score;
 	public int currencyWon;

@@ -269,7 +269,8 @@ public static class DalmevanSauce
     public static void RequestGdprApplicability(Action<bool> callback)
     {
         Init();
-        // The answer comes back from the SDK's server, so after this call has returned.
+        // The answer comes after this call has returned, as from a server: here the settings give
+        // it on the next frame.
         DalmevanSauceBehaviour.InvokeAfter(() => callback(_settings.GdprApplicable), 0);
     }
 
