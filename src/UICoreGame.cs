@@ -369,7 +369,7 @@ public class UICoreGame : UIMenu
         }
     }
 
-    private void OnScore(int score, Transform transform, bool bonus)
+    private void OnScore(int score, Transform scoredObject, bool bonus)
     {
         // Scoring cancels the pending tutorial reappearance, so the shoot tutorial stays hidden
         // once the player has scored.
@@ -396,9 +396,9 @@ public class UICoreGame : UIMenu
 
         RectTransform ts = data.GetComponent<RectTransform>();
 
-        if (transform != null)
+        if (scoredObject != null)
         {
-            transform.AlignToWorldObject(ts);
+            scoredObject.AlignToWorldObject(ts);
         }
 
         // The offset is scaled on x only, and y and z are reset to 0, so score pops line up on one
@@ -460,8 +460,8 @@ public class UICoreGame : UIMenu
 
     private void SpawnBonusStage()
     {
-        Transform boss = PoolsManager.InstantiatePrefab(bonusStagePrefab, spawnContainer, default(Vector3), default(Quaternion));
-        boss.gameObject.SetActive(true);
+        Transform bonusStage = PoolsManager.InstantiatePrefab(bonusStagePrefab, spawnContainer, default(Vector3), default(Quaternion));
+        bonusStage.gameObject.SetActive(true);
     }
 
     private void SpawnNiceMessage()

@@ -79,9 +79,9 @@ public class UIDebug : MonoBehaviour
 
     private void AddSearchResult(UnityAction action, string name)
     {
-        Button resultPre = Instantiate(this.searchResultButtonPrefab, this.searchResultList);
-        resultPre.onClick.AddListener(action);
-        resultPre.GetComponentInChildren<Text>().text = name;
+        Button resultButton = Instantiate(this.searchResultButtonPrefab, this.searchResultList);
+        resultButton.onClick.AddListener(action);
+        resultButton.GetComponentInChildren<Text>().text = name;
     }
 
     public void OpenCABalls()
@@ -287,11 +287,11 @@ public class UIDebug : MonoBehaviour
                                   : "off" );
     }
     
-    private void onEditBgColor(string arg0)
+    private void onEditBgColor(string hex)
     {
         // Text that cannot be parsed is ignored, so the camera and swatch keep their previous
         // colour.
-        if (ColorUtility.TryParseHtmlString(arg0, out Color newCol))
+        if (ColorUtility.TryParseHtmlString(hex, out Color newCol))
         {
             cam.backgroundColor = newCol;
             bgColorImg.color = newCol;
@@ -348,7 +348,7 @@ public class UIDebug : MonoBehaviour
     public void ToggleToggleVisible(bool on)
     {
         // The toggle's meaning is inverted: showing the toggle clears the force-hide flag.
-        this.debugToggle.forceUnlockHideToggle = !on;
+        this.debugToggle.forceHidden = !on;
     }
 
     public void ToggleCheatInfinite(bool on)
@@ -568,8 +568,8 @@ public class UILevelCleared : MonoBehaviour
         }
         else
         {
-            // The player level is zero-based for display here, so adding 1 gives the number of the
-            // level reached.
+            // The stored player level is zero-based, so adding 1 gives the number of the level
+            // reached.
             Setup(appController.GetPlayerLevel() + 1, appController.coreGame.Score, autoClose);
         }
     }
@@ -750,10 +750,10 @@ public class UILockedSkin : UIMenu
 
         // The description is chosen by the achievement's condition type. It is null when there is
         // no achievement or no matching entry, and the caption is then left unchanged.
-        DescriptionByAchievementType rArch = descByType.Find(d => d.type == acDef.conditionType);
-        if(rArch == null) 
+        DescriptionByAchievementType entry = descByType.Find(d => d.type == acDef.conditionType);
+        if(entry == null) 
             return null;
         
-        return UniqueInstance<LocalizationManager>.Instance.Localize(rArch.locKey);
+        return UniqueInstance<LocalizationManager>.Instance.Localize(entry.locKey);
     }
 }

@@ -15,7 +15,7 @@ public class UIDebugToggle : MonoBehaviour
     /// Force-hide flag: the button is hidden while it is true. UIDebug sets it to the inverse of
     /// its "toggle visible" switch.
     /// </summary>
-    public bool forceUnlockHideToggle
+    public bool forceHidden
     {
         get { return hidden; }
         set

@@ -138,7 +138,6 @@ public class UIMainMenu : UIMenu
 
     public void UpdateIapButtons()
     {
-        bool hasUnlimited = restorePurchase != null;
     }
 
     public void HideLogo()

@@ -33,7 +33,7 @@ public class UISagaMap : MonoBehaviour
     {
         this.app = app;
 
-        // Stored so later refreshes can compare against the level at setup time.
+        // The level the map was set up at; Refresh records the level it shows.
         lastLevel = app.GetPlayerLevel();
     }
 
@@ -151,7 +151,7 @@ public class UISagaMap : MonoBehaviour
     /// </summary>
     void MatchWidth()
     {
-        float currentWidth = ((RectTransform)container.parent).GetComponent<RectTransform>().rect.width;
+        float currentWidth = ((RectTransform)container.parent).rect.width;
         float ratio = currentWidth / refWidth;
         container.transform.localScale = new Vector3(ratio, ratio, 1f);
     }

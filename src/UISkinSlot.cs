@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 public class UISkinSlotBase : MonoBehaviour { }
 /// <summary>
-/// Skin slot. A null skinDef makes it the "random" slot, which always counts as unlocked and is
+/// Skin slot. A null skinDef makes it the "random" slot, which is always shown as unlocked and is
 /// never new.
 /// </summary>
 public abstract class UISkinSlot<SkinDefType> : UISkinSlotBase where SkinDefType : SkinBase

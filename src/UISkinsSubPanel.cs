@@ -61,9 +61,9 @@ public abstract class UISkinsSubPanel<SkinDefType, SlotType> : UISkinsSubPanelBa
         // Empty RectTransforms pad the layout; they are not tracked in slots.
         for (int i = 0; i < addEmptySlots; i++)
         {
-            var gameObject = new GameObject();
-            gameObject.AddComponent<RectTransform>();
-            gameObject.transform.SetParent(cont);
+            var spacer = new GameObject();
+            spacer.AddComponent<RectTransform>();
+            spacer.transform.SetParent(cont);
         }
     }
 
@@ -84,8 +84,8 @@ public abstract class UISkinsSubPanel<SkinDefType, SlotType> : UISkinsSubPanelBa
 
         foreach (var slot in slots)
         {
-            // Counts unlocked slots, with the random slot counting as unlocked, against all slots
-            // for the localized text.
+            // Counts unlocked slots against all slots for the localized text; the random slot is
+            // shown as unlocked but not counted.
             if (slot.Refresh(app)) unlockedCount++;
 
             totalCount++;
