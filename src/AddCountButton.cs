@@ -2,7 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Asks for a rewarded video and adds a ball only when playback is reported complete.
+/// Asks for a rewarded video and adds videoAddBallCount balls only when playback is reported
+/// complete.
 /// </summary>
 public class AddCountButton : MonoBehaviour
 {
@@ -13,12 +14,12 @@ public class AddCountButton : MonoBehaviour
     public void Setup(AppController app)
     {
         appController = app;
-        // Each call adds one more listener; repeated calls make one click run Continue several
-        // times.
-        button.onClick.AddListener(Continue);
+        // Each call adds one more listener; repeated calls make one click run PlayVideoForBalls
+        // several times.
+        button.onClick.AddListener(PlayVideoForBalls);
     }
 
-    void Continue()
+    void PlayVideoForBalls()
     {
         SdkManager.Instance.PlayVideoAd(delegate (bool completed)
         {

@@ -1,9 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// Turns game events into GameAnalytics design events, with colon-separated names. Every SDK call
-/// sits in try/catch, so an analytics exception is logged and never reaches the game event that
-/// fired it.
+/// Turns game events into GameAnalytics design events, with colon-separated names. Most SDK calls
+/// sit in try/catch, so an analytics exception is logged and never reaches the game event that
+/// fired it; the challenge and level-up events have none.
 /// </summary>
 public class AnalyticsController : MonoBehaviour {
 

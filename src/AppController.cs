@@ -103,7 +103,7 @@ public class AppController : MonoBehaviour, IPurchaseDelegate
         coreGame.onGameEnded.AddListener(OnGameEnded);
         coreGame.onWinCurrency.AddListener(OnWinCurrency);
         
-        //  Register titles events callback
+        //  Register achievements events callback
         achievementsController.onAchievementDone.AddListener(OnAchievementDone);
     }
 
@@ -330,8 +330,8 @@ public class AppController : MonoBehaviour, IPurchaseDelegate
         else if (abController.IsFeatureActive(ABFeatures.FEAT_SAGA_MAP_COME_BACK_MAP_CHANGE))
         {
             var level = GetPlayerLevel();
-            // At level 0 this looks up zone -1, so GetSagaZoneOfLevel must accept a negative
-            // level.
+            // At level 0 this looks up level -1, for which GetSagaZoneOfLevel returns null, so
+            // the map shows.
             var previousZone = metaDef.GetSagaZoneOfLevel(level - 1);
             var currentZone = metaDef.GetSagaZoneOfLevel(level);
             showMapNextTime =  previousZone != currentZone;

@@ -14,7 +14,7 @@ public class ChallengeDef : ScriptableObject
     /// if there is none.
     /// </summary>
     [ContextMenu("Test Challenge")]
-    private void Test2()
+    private void TestChallenge()
     {
         AppController app = FindObjectOfType<AppController>();
         if(app != null)

@@ -468,10 +468,10 @@ public class CoreController : MonoBehaviour {
                 chance = IsLastSection ? 1f : 0f;
             }
             if (random.NextDouble() < chance) {
-                var bombPickup = coreDef.machineGunPickup
+                var machineGunPickup = coreDef.machineGunPickup
                     .InstantiatePrefab(instanceCont);
-                bombPickup.gameObject.SetActive(true);
-                bombPickup.onPickup.AddListener(()=>OnPickupMachineGun(bombPickup));
+                machineGunPickup.gameObject.SetActive(true);
+                machineGunPickup.onPickup.AddListener(()=>OnPickupMachineGun(machineGunPickup));
             }
         }
     }

@@ -52,7 +52,7 @@ public class CurrencySpawner : MonoBehaviour
             curr.gameObject.SetActive(true);
 
             var direction = transform.forward;
-            // Random Euler tilt around the forward axis. randomAddRotMax (10, 0, 0) yields pitch
+            // Random Euler tilt of the forward direction. randomAddRotMax (10, 0, 0) yields pitch
             // only, up to 10 degrees.
             direction = Quaternion.Euler(
                     Random.Range(-randomAddRotMax.x, randomAddRotMax.x),

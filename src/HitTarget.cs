@@ -130,8 +130,7 @@ public class HitTarget : MonoBehaviour
         var scale = transform.lossyScale;
         // Scales the body's starting mass by volume, e.g. modifier 1, mass 2, scale (2,1,1) gives 4;
         // repeated calls give the same mass at the same scale.
-        var m = coreDef.targetsMassModifier * baseMass * scale.x * scale.y * scale.z;
-        body.mass = m;
+        body.mass = coreDef.targetsMassModifier * baseMass * scale.x * scale.y * scale.z;
     }
 
     private void OnTriggerEnter(Collider other)

@@ -24,7 +24,7 @@ public class MovingPlatforme : MonoBehaviour
     }
 
     private Vector3 p1;
-    private Vector3 P2;
+    private Vector3 p2;
     private float startTime;
 
     Rigidbody bodyToMove = null;
@@ -75,7 +75,7 @@ public class MovingPlatforme : MonoBehaviour
             // platforms.
             this.p1 = bodyToMove.transform.position;
         }
-        this.P2 = this.p1 + this.moveDelta;
+        this.p2 = this.p1 + this.moveDelta;
     }
     
     /// <summary>
@@ -93,7 +93,7 @@ public class MovingPlatforme : MonoBehaviour
             // Gives 0 to 1 and back. Example: moveDuration 2 and 3 s elapsed give PingPong 1, so
             // 0.5 on the way back.
             float pingPong = Mathf.PingPong(Time.time - startTime, this.moveDuration) / this.moveDuration;
-            Vector3 destPos = Vector3.Lerp(this.p1, this.P2, this.moveCurve.Evaluate(pingPong));
+            Vector3 destPos = Vector3.Lerp(this.p1, this.p2, this.moveCurve.Evaluate(pingPong));
             if (bodyToMove)
             {
                 bodyToMove.MovePosition(destPos);

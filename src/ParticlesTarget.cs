@@ -32,7 +32,7 @@ public class ParticlesTarget : MonoBehaviour
             {
                 // Maps the uint seed to about 0 to 1; seed 2147483648 gives about 0.5, a fixed
                 // speed for each particle.
-                var rnd = particle.randomSeed / 4.29496730E9f;
+                var rnd = particle.randomSeed / (float)uint.MaxValue;
                 var speed = Mathf.Lerp(speedMin, speedMax, rnd);
                 particle.position = Vector3.MoveTowards(particle.position, target, Time.deltaTime *speed);
                 // Particle is a struct, so the changed copy must be stored back.

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Same default file name as SectionDef assets.
 /// </summary>
-[CreateAssetMenu(fileName = "LevelDef", menuName = "ChambouleTout/New UnityEngine.Random Def")]
+[CreateAssetMenu(fileName = "LevelDef", menuName = "ChambouleTout/New Random Def")]
 public class RandomDef : ScriptableObject
 {
     [SerializeField]

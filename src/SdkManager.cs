@@ -42,11 +42,11 @@ public class SdkManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Must run before any banner, interstitial or reward call, or _AJC is null.
+    /// Must run before any banner or interstitial call, or _AJC is null.
     /// </summary>
-    public void InitAD(string Path) 
+    public void InitAD(string className) 
     {
-        _AJC = new AndroidJavaClass(Path);
+        _AJC = new AndroidJavaClass(className);
     }
 
     /// <summary>

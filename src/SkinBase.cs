@@ -4,7 +4,8 @@ using UnityEngine.Serialization;
 public class SkinBase : ScriptableObject
 {
     /// <summary>
-    /// Free unless purchaseCost is above zero.
+    /// With no unlockAchievementId, free only when purchaseCost is 0; otherwise unlocked through
+    /// that achievement.
     /// </summary>
     [Space]
     public string unlockAchievementId;
