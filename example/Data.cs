@@ -30,12 +30,12 @@ namespace Example
         public UIAmbiancesSkinSlot ambSlot;
         public UILevelButton levelButton;
         public Button resultButton;
-        readonly Transform P;
+        readonly Transform prefabRoot;
         ExplosionDef ballBoom, bombBoom, pickupBoom, bossBoom;
 
         public Data(Transform prefabs)
         {
-            P = prefabs;
+            prefabRoot = prefabs;
             fxEnd = Fx("FX_SectionEnd");
             fxShoot = Fx("FX_Shoot");
             fxHit = Fx("FX_Hit");
@@ -76,7 +76,7 @@ namespace Example
             }
 
             var ball = Ball("Ball", 0.25f);
-            var coin = Obj("Coin", P);
+            var coin = Obj("Coin", prefabRoot);
             Add<MeshRenderer>(coin);
             core = So<CoreDef>("CoreGameDef", "levelSectionCount", 3, "bonusEveryXLevel", 2, "bigBossEveryXLevel", 3,
                 "lastBallDelay", 3f, "delayPreSection", 1f, "delayPostSection", 1f, "delayPostLevel", 1.5f, "delayPostBoss", 1.5f,
@@ -154,15 +154,15 @@ namespace Example
             bonusSlot = Slot("BonusSlot");
             canonSlot = SkinSlot<UICanonSkinSlot>("CanonSlot");
             ambSlot = SkinSlot<UIAmbiancesSkinSlot>("AmbianceSlot");
-            var lvl = Ui("LevelButton", P);
+            var lvl = Ui("LevelButton", prefabRoot);
             levelButton = Add<UILevelButton>(lvl, "Lv", Txt("Lv", lvl, ""), "select", Txt("Finished", lvl, "done").gameObject, "bg", lvl.AddComponent<Image>());
-            resultButton = Btn("Result", P, null, "");
+            resultButton = Btn("Result", prefabRoot, null, "");
             arController = AR(arAmb);
         }
 
         FX Fx(string name)
         {
-            var g = Obj(name, P);
+            var g = Obj(name, prefabRoot);
             var src = Add<AudioSource>(g);
             src.clip = AudioClip.Create(name, 4410, 1, 44100, false);
             return Add<FX>(g, "soundFx", src);
@@ -174,7 +174,7 @@ namespace Example
 
         Section Sec(string name, int balls, float duration = -1, bool winOnTimeout = false)
         {
-            var s = Add<Section>(Obj(name, P), "ballCount", balls, "durationMax", duration, "winOnTimeout", winOnTimeout);
+            var s = Add<Section>(Obj(name, prefabRoot), "ballCount", balls, "durationMax", duration, "winOnTimeout", winOnTimeout);
             Add<TargetsGroup>(Obj("Group", s, new Vector3(0, 0, 8)));
             return s;
         }
@@ -220,7 +220,7 @@ namespace Example
 
         BombBallPickup Pickup(string name, float x)
         {
-            var g = Obj(name, P, new Vector3(x, 4, 8));
+            var g = Obj(name, prefabRoot, new Vector3(x, 4, 8));
             Add<SphereCollider>(g).radius = 0.5f;
             var ps = Add<ParticleSystem>(Obj("Sparks", g));
             Add<MovingPickup>(g, "maxSpeed", 0.3f, "smoothTime", 1f, "ySinusFreq", 2f, "ySinusAmple", 0.1f,
@@ -231,7 +231,7 @@ namespace Example
 
         ThrowedObject Ball(string name, float radius)
         {
-            var g = Obj(name, P);
+            var g = Obj(name, prefabRoot);
             g.layer = 10;
             var body = Add<Rigidbody>(g);
             Add<SphereCollider>(g).radius = radius;
@@ -247,7 +247,7 @@ namespace Example
 
         CanonSkinDef CSkin(string name, string achievement, int cost)
         {
-            var g = Obj(name, P);
+            var g = Obj(name, prefabRoot);
             var pivot = Obj("Pivot", g);
             Add<MeshRenderer>(pivot);
             Add<AmbianceCanon>(pivot);
@@ -283,7 +283,7 @@ namespace Example
         {
             if (prop == null)
             {
-                var g = Obj("Pond", P, new Vector3(4, 0, 12));
+                var g = Obj("Pond", prefabRoot, new Vector3(4, 0, 12));
                 Add<MeshRenderer>(g);
                 Add<AmbianceSpecialColor>(g, "id", "water");
                 prop = g.transform;
@@ -308,13 +308,13 @@ namespace Example
 
         UISectionSlot Slot(string name)
         {
-            var g = Ui(name, P);
+            var g = Ui(name, prefabRoot);
             return Add<UISectionSlot>(g, "image", g.AddComponent<Image>(), "notDoneColor", Color.gray, "doingColor", Color.yellow, "doneColor", Color.green);
         }
 
         T SkinSlot<T>(string name) where T : UISkinSlotBase
         {
-            var g = Ui(name, P);
+            var g = Ui(name, prefabRoot);
             g.AddComponent<Button>();
             return Add<T>(g, "thumbnails", A(Ui("Thumb", g).AddComponent<Image>()), "animator", Add<Animator>(g),
                 "gauge", Ui("Gauge", g).GetComponent<RectTransform>(), "notif", Ui("New", g));
@@ -323,7 +323,7 @@ namespace Example
         /// <summary>The AR session prefab: its camera posed as the game camera, the plane finder at ground height.</summary>
         ARController AR(AmbianceDef arAmb)
         {
-            var g = Obj("ARController", P);
+            var g = Obj("ARController", prefabRoot);
             var arCam = Add<Camera>(Obj("ARCamera", g, new Vector3(0, 3, -6)));
             arCam.transform.localRotation = Quaternion.Euler(8, 0, 0);
             Add<BackgroundPlaneBehaviour>(Obj("BackgroundPlane", arCam));

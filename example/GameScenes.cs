@@ -41,8 +41,8 @@ namespace Example
     /// <summary>MainScene: assets and prefabs (under an inactive root), the world, the systems, the UI.</summary>
     public class MainScene
     {
-        GameObject P;
-        Data D;
+        GameObject prefabRoot;
+        Data data;
         Camera cam;
         Transform coreT;
         AppController app;
@@ -51,9 +51,9 @@ namespace Example
 
         public void Build()
         {
-            P = new GameObject("Prefabs");
-            P.SetActive(false);
-            D = new Data(P.transform);
+            prefabRoot = new GameObject("Prefabs");
+            prefabRoot.SetActive(false);
+            data = new Data(prefabRoot.transform);
 
             // World
             cam = Add<Camera>(Root("Main Camera", new Vector3(0, 3, -6)));
@@ -77,22 +77,22 @@ namespace Example
             Add<BannerBackground>(Txt("BannerBackground", Root("BannerCanvas", default, true), "[ad banner]"));
             app = Add<AppController>(Root("AppController"));
             saved = Add<SavedDataController>(Root("SavedData"));
-            var social = Add<SocialController>(Root("Social"), "androidConf", D.social, "iosConf", D.social);
+            var social = Add<SocialController>(Root("Social"), "androidConf", data.social, "iosConf", data.social);
             var days = Add<ConsecutiveDaysOfPlayController>(Root("DaysOfPlay"), "savedDataController", saved);
-            var ach = Add<CTAchievementsController>(Root("Achievements"), "appController", app, "daysOfPlayController", days, "def", D.achievements);
-            var events = Add<ChallengeEventsController>(Root("ChallengeEvents"), "savedDataController", saved, "metaDef", D.meta);
-            var ar = Add<ARDirector>(Root("ARDirector"), "controllerPrefab", D.arController, "core", core,
+            var ach = Add<CTAchievementsController>(Root("Achievements"), "appController", app, "daysOfPlayController", days, "def", data.achievements);
+            var events = Add<ChallengeEventsController>(Root("ChallengeEvents"), "savedDataController", saved, "metaDef", data.meta);
+            var ar = Add<ARDirector>(Root("ARDirector"), "controllerPrefab", data.arController, "core", core,
                 "followingCamTransform", cam.transform, "followingCam", cam);
             Set(app, "coreGame", core, "savedDataController", saved, "socialController", social, "achievementsController", ach,
-                "metaDef", D.meta, "arDirector", ar, "challengeEventsController", events);
+                "metaDef", data.meta, "arDirector", ar, "challengeEventsController", events);
             Add<AmbianceController>(Root("Ambiance"), "dirLight", light, "ballMatRef", Mat("Ball"), "extraBallMatRef", Mat("ExtraBall"),
                 "canonMatRef", Mat("Canon"), "targetMatRef", Mat("Target"), "targetsMatCount", 4, "targetsMatMinY", 0f, "targetsMatMaxY", 4f,
                 "glassTargetMatRef", Mat("Glass"), "groundMatRef", Mat("Ground"), "wallMatRef", Mat("Wall"), "skyMatRef", Mat("Sky"),
                 "horizonMatRef", Mat("Horizon"), "specialMatRef", Mat("Special"),
                 "specialsMatRef", A(new AmbianceController.SpecialMatDef { id = "water", materialRef = Mat("Water") }),
-                "app", app, "spawnCont", Root("AmbianceProps").transform, "arSkin", D.arSkin);
+                "app", app, "spawnCont", Root("AmbianceProps").transform, "arSkin", data.arSkin);
             var creative = Add<CreativeAppController>(Root("CreativeApp"), "app", app);
-            Add<ABFeaturesController>(Root("ABFeatures"), "def", D.features);
+            Add<ABFeaturesController>(Root("ABFeatures"), "def", data.features);
             var audio = Add<AudioManager>(Root("Audio"));
             Add<AppSettings>(Root("AppSettings"), "savedDataController", saved, "audioManager", audio);
             Add<LocalizationManager>(Root("Localization"));
@@ -126,10 +126,10 @@ namespace Example
             Add<ParticleSystem>(Obj("Flames", fire));
             Add<CurrencySpawner>(Obj("CurrencySpawner", c, new Vector3(0, 1, 7)), "minSpeed", 3f, "maxSpeed", 5f, "initDelay", 0.3f,
                 "spawnDelay", 0.05f, "randomDeltaMax", new Vector3(0.5f, 0, 0.5f), "randomAddRotMax", new Vector3(10, 10, 0));
-            core = Add<CoreController>(c, "coreDef", D.core, "instanceCont", Obj("Instances", c).transform,
+            core = Add<CoreController>(c, "coreDef", data.core, "instanceCont", Obj("Instances", c).transform,
                 "throwOrigin", Obj("ThrowOrigin", c, new Vector3(0, 3, -6)).transform,
                 "camAnimator", camAnim, "cam", cam, "canonCont", Obj("CanonCont", c),
-                "endSectionFx", D.fxEnd, "endLevelFx", D.fxEnd, "shootFx", D.fxShoot, "shootFx2", D.fxShoot,
+                "endSectionFx", data.fxEnd, "endLevelFx", data.fxEnd, "shootFx", data.fxShoot, "shootFx2", data.fxShoot,
                 "fxShootCont", Obj("ShootFx", c, new Vector3(0, 2, -5)).transform, "CanonBefore", Obj("CanonBefore", c, new Vector3(0, 2, -5)).transform,
                 "ballsInCrate", Obj("BallsInCrate", crate), "ballList", Balls("Ball", crate),
                 "rightChestDefault", extraCrate, "extraBallsInCrate", Obj("ExtraBallsInCrate", extraCrate), "extraBallList", Balls("Extra", extraCrate),
@@ -193,7 +193,7 @@ namespace Example
                 "challengeTitle", Tw("ChallengeTitle", cg), "challengeComplete", Txt("ChallengeComplete", cg, "Complete the challenge").gameObject,
                 "bossHP", Add<UIBossHp>(bossHp, "fill", bossFill, "label", Txt("BossLife", bossHp, "")),
                 "spawnContainer", spawn.GetComponent<RectTransform>(), "sectionCont", sections.GetComponent<RectTransform>(),
-                "sectionSlotPrefab", D.slot, "bossSectionSlotPrefab", D.bossSlot, "bonusSectionSlotPrefab", D.bonusSlot,
+                "sectionSlotPrefab", data.slot, "bossSectionSlotPrefab", data.bossSlot, "bonusSectionSlotPrefab", data.bonusSlot,
                 "levelClearedPrefab", LevelCleared("LevelCleared", false), "levelClearedCurrencyPrefab", LevelCleared("LevelClearedCurrency", true),
                 "outOfBallsLbl", Txt("OutOfBalls", cg, "Out of balls!").gameObject,
                 "bossPrefab", Popup("BossIncoming", "BOSS!"), "bonusStagePrefab", Popup("BonusStage", "BONUS STAGE!"),
@@ -210,12 +210,12 @@ namespace Example
             Set(confirm, "confirmButton", Btn("Confirm", confirm), "cancelButton", Btn("Cancel", confirm));
 
             // Game over
-            var go = Menu<UIGameOver>("GameOver", ui, false);
-            var cont = Btn("Continue", go, go.Continue, "Continue (video)");
-            var gauge = Ui("ContinueGauge", cont).AddComponent<Image>();
-            Set(go, "scoreCounter", Cnt("Score", go), "levelCounter", Cnt("Level", go), "best", Txt("Best", go, "Best!").gameObject,
-                "continueBtn", cont.gameObject, "continueGauge", gauge, "continueBallCount", Cnt("ContinueBalls", cont),
-                "continueTimer", Cnt("ContinueTimer", cont), "retryButton", Btn("Retry", go, go.Retry).gameObject, "rewardReasonTxt", "continue");
+            var gameOver = Menu<UIGameOver>("GameOver", ui, false);
+            var continueBtn = Btn("Continue", gameOver, gameOver.Continue, "Continue (video)");
+            var gauge = Ui("ContinueGauge", continueBtn).AddComponent<Image>();
+            Set(gameOver, "scoreCounter", Cnt("Score", gameOver), "levelCounter", Cnt("Level", gameOver), "best", Txt("Best", gameOver, "Best!").gameObject,
+                "continueBtn", continueBtn.gameObject, "continueGauge", gauge, "continueBallCount", Cnt("ContinueBalls", continueBtn),
+                "continueTimer", Cnt("ContinueTimer", continueBtn), "retryButton", Btn("Retry", gameOver, gameOver.Retry).gameObject, "rewardReasonTxt", "continue");
 
             // Skins: both panels and the locked-skin popup
             var skins = Menu<UISkinsSelection>("SkinsSelection", ui, false);
@@ -239,8 +239,8 @@ namespace Example
             }
             var canonTab = Btn("CanonsTab", skins);
             var ambTab = Btn("AmbiancesTab", skins);
-            var canonPanel = Panel<UICanonSkinsPanel>("CanonPanel", canonTab, D.canonSlot, false);
-            var ambPanel = Panel<UIAmbiancesSkinsPanel>("AmbiancePanel", ambTab, D.ambSlot, true);
+            var canonPanel = Panel<UICanonSkinsPanel>("CanonPanel", canonTab, data.canonSlot, false);
+            var ambPanel = Panel<UIAmbiancesSkinsPanel>("AmbiancePanel", ambTab, data.ambSlot, true);
             EngineHost.AddPersistentListener(canonTab.onClick, () => skins.OpenPanel(canonPanel));
             EngineHost.AddPersistentListener(ambTab.onClick, () => skins.OpenPanel(ambPanel));
             Btn("Close", skins, skins.Hide);
@@ -265,7 +265,7 @@ namespace Example
                 "notif", Ui("Notif", chBtn), "confirmPopup", popup, "tuto", Txt("Tuto", chBtn, "New challenge!").gameObject);
             EngineHost.AddPersistentListener(chBtn.onClick, chal.StartEvent);
             Set(map, "map", Add<UISagaMap>(view, "container", Ui("Container", view).GetComponent<RectTransform>(), "levelsBefore", 2, "levelsAfter", 5,
-                "refWidth", 1080f, "container1", Ui("Levels", view).GetComponent<RectTransform>(), "buttonPrefab1", D.levelButton),
+                "refWidth", 1080f, "container1", Ui("Levels", view).GetComponent<RectTransform>(), "buttonPrefab1", data.levelButton),
                 "challengeEventButton", chal);
             Btn("Close", map, map.Hide);
             Set(mm, "version", Tw("Version", mm), "level", Cnt("Level", mm), "bestScore", Cnt("BestScore", mm),
@@ -287,7 +287,7 @@ namespace Example
             var bbg = Ui("BannerBG", ui);
             Add<UIBannerBG>(bbg, "targetDefault", Ui("Default", bbg).GetComponent<RectTransform>(),
                 "targetIphoneX", Ui("IphoneX", bbg).GetComponent<RectTransform>(), "app", app);
-            Set(root, "appController", app, "mainMenu", mm, "coreGame", cg, "gameOver", go, "sagaMap", map);
+            Set(root, "appController", app, "mainMenu", mm, "coreGame", cg, "gameOver", gameOver, "sagaMap", map);
             BuildDebug(ui, creative, sections, spawn);
         }
 
@@ -308,15 +308,15 @@ namespace Example
                 "fingerTrackingObject", finger, "debugToggle", toggle, "cam", cam, "creativeApp", creative,
                 "sectionInput", Ui("SectionInput", panel).AddComponent<InputField>(), "bgHex", Ui("BgHex", panel).AddComponent<InputField>(),
                 "bgColorImg", Ui("BgColor", panel).AddComponent<Image>(), "infos", Add<TextWrapper>(Txt("Infos", panel, "")),
-                "allAmbiances", D.allAmbiances, "creativeAppOn", Txt("CreativeOn", panel, "Creative: on").gameObject,
+                "allAmbiances", data.allAmbiances, "creativeAppOn", Txt("CreativeOn", panel, "Creative: on").gameObject,
                 "creativeAppOff", Txt("CreativeOff", panel, "Creative: off").gameObject,
-                "searchResultList", list.transform, "searchResultMenu", results, "searchResultButtonPrefab", D.resultButton);
+                "searchResultList", list.transform, "searchResultMenu", results, "searchResultButtonPrefab", data.resultButton);
             Btn("Cohorts", panel, dbg.OpenAbCohorts);
             Btn("Ambiances", panel, dbg.OpenAmbiances);
             Btn("BallSkins", panel, dbg.OpenCABalls);
             Btn("BallPrefabs", panel, dbg.OpenCABallsPrefabs);
             Btn("TargetSkins", panel, dbg.OpenCATargetTextures);
-            Btn("ShootSound", panel, () => dbg.OpenSfxOverride(D.fxShoot));
+            Btn("ShootSound", panel, () => dbg.OpenSfxOverride(data.fxShoot));
             Btn("SearchSection", panel, dbg.SearchSection);
             Btn("UpdateInfo", panel, dbg.UpdateInfo);
             Btn("Rich", panel, app.Rich);
@@ -349,7 +349,7 @@ namespace Example
         /// <summary>The level-cleared screen prefab: its buttons bound by persistent calls.</summary>
         UILevelCleared LevelCleared(string name, bool currency)
         {
-            var g = Ui(name, P);
+            var g = Ui(name, prefabRoot);
             var lc = Add<UILevelCleared>(g, "appController", app, "duration", 2f, "animator", Add<Animator>(g));
             Set(lc, "challengeName", Add<TextWrapper>(Txt("ChallengeName", g, "")), "scoreCounter", Add<UIIncrementableCounter>(Txt("Score", g, "0")),
                 "newLevelCounter", Add<UIIncrementableCounter>(Txt("NewLevel", g, "0")));
@@ -364,7 +364,7 @@ namespace Example
         /// <summary>A popping message prefab: a text, and a counter when asked.</summary>
         Transform Popup(string name, string text, bool counter = false)
         {
-            var g = Ui(name, P);
+            var g = Ui(name, prefabRoot);
             Add<Animator>(g);
             if (text == null)
             {

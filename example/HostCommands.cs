@@ -101,7 +101,7 @@ namespace Example
             }
         }
 
-        /// <summary>Every object, active or not, depth first from the scene roots.</summary>
+        /// <summary>Every object under t and t itself, active or not, depth first.</summary>
         static IEnumerable<Transform> All(Transform t)
         {
             yield return t;

@@ -326,7 +326,7 @@ namespace Tests
             Assert.Contains("SettingsPanel {visible}", ScreenText());
             Press("Vibration", "toggle");
             Press("Sound", "toggle");
-            var app = Launch();
+            Launch();
             var screen = ScreenText();
             Assert.Contains("Vibration [toggle off]", screen);
             Assert.Contains("Sound [toggle off]", screen);
@@ -338,7 +338,7 @@ namespace Tests
         [Fact]
         public void PremiumIsRefusedUnpaidThenBoughtRestoredAndDisabled()
         {
-            var app = Launch();
+            Launch();
             Screen.SetResolution(1080, 2340, false);
             Press("NoAds");
             Assert.True(Object.FindObjectOfType<UIBannerBG>().transform.Find("IphoneX").gameObject.activeSelf);

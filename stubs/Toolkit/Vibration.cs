@@ -1,4 +1,4 @@
-// Stand-in for the studio toolkit's VibrationManager: the phone's vibrator is a device here, so a vibration is printed.
+// Stand-in for the studio toolkit's VibrationManager: there is no vibrator here, so a vibration is printed.
 using UnityEngine;
 
 namespace TORVEVIK.UnityToolkit.Vibration

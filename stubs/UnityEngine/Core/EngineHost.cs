@@ -328,7 +328,7 @@ namespace UnityEngine
             behaviours.RemoveAll(b => b.destroyed);
         }
 
-        /// <summary>One frame of 1/60 s: fixed steps (FixedUpdate, physics), Starts, Update, coroutines and
+        /// <summary>One frame of 1/60 s: Starts, fixed steps (FixedUpdate, physics), Starts again, Update, coroutines and
         /// Invoke timers, LateUpdate, WaitForEndOfFrame, input end, deferred destroys, then a pending scene load.</summary>
         public static void RunFrame()
         {

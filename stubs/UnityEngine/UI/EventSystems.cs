@@ -22,10 +22,8 @@ namespace UnityEngine.EventSystems
     {
         public static EventSystem current { get; set; }
 
-        /// <summary>Whether the pointer is over UI; there is no UI raycast here, so the host sets it.</summary>
-        public bool pointerOverUI { get; set; }
-
-        public bool IsPointerOverGameObject() => pointerOverUI;
+        /// <summary>Whether the pointer is over UI; there is no UI raycast here, so it never is.</summary>
+        public bool IsPointerOverGameObject() => false;
 
         protected override void OnEnable()
         {
