@@ -57,7 +57,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
                 return null;
             }
-            var co = new Coroutine { owner = this, routine = routine };
+            var co = new Coroutine { owner = this };
             co.stack.Push(routine);
             (coroutines ??= new List<Coroutine>()).Add(co);
             EngineHost.coroutines.Add(co);
@@ -68,12 +68,6 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine)
         {
             if (routine != null && routine.owner == this) routine.Stop();
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            if (coroutines == null) return;
-            foreach (var co in coroutines.ToArray()) if (co.routine == routine) co.Stop();
         }
 
         public void StopAllCoroutines()
@@ -110,7 +104,6 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-        internal IEnumerator routine;
         internal object wait;
         internal double resumeAt;
         internal int lastFrame;

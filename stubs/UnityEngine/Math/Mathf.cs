@@ -42,7 +42,6 @@ namespace UnityEngine
     {
         private static System.Random rng = new System.Random();
 
-        public static void InitState(int seed) { rng = new System.Random(seed); }
 
         public static float value => (float)rng.NextDouble();
 

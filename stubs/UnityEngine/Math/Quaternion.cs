@@ -22,29 +22,6 @@ namespace UnityEngine
             AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
         public static Quaternion Euler(Vector3 e) => Euler(e.x, e.y, e.z);
 
-        public Vector3 eulerAngles
-        {
-            get
-            {
-                float m12 = 2f * (y * z - w * x), m02 = 2f * (x * z + w * y), m22 = 1f - 2f * (x * x + y * y);
-                float m10 = 2f * (x * y + w * z), m11 = 1f - 2f * (x * x + z * z);
-                float m20 = 2f * (x * z - w * y), m00 = 1f - 2f * (y * y + z * z);
-                float ex = System.MathF.Asin(Mathf.Clamp(-m12, -1f, 1f)), ey, ez;
-                if (System.MathF.Abs(m12) < 0.9999f)
-                {
-                    ey = System.MathF.Atan2(m02, m22);
-                    ez = System.MathF.Atan2(m10, m11);
-                }
-                else
-                {
-                    ey = System.MathF.Atan2(-m20, m00);
-                    ez = 0f;
-                }
-                return new Vector3(Mathf.Repeat(ex * Mathf.Rad2Deg, 360f), Mathf.Repeat(ey * Mathf.Rad2Deg, 360f), Mathf.Repeat(ez * Mathf.Rad2Deg, 360f));
-            }
-            set { this = Euler(value); }
-        }
-
         /// <summary>Rotation whose forward is the given direction and whose up is as close to upwards as possible.</summary>
         public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
         public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)

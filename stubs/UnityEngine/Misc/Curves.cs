@@ -35,8 +35,6 @@ namespace UnityEngine
         [SerializeField] private GradientColorKey[] m_ColorKeys = { new GradientColorKey(Color.white, 0f), new GradientColorKey(Color.white, 1f) };
         [SerializeField] private GradientAlphaKey[] m_AlphaKeys = { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) };
 
-        public GradientColorKey[] colorKeys { get => m_ColorKeys; set => m_ColorKeys = value; }
-        public GradientAlphaKey[] alphaKeys { get => m_AlphaKeys; set => m_AlphaKeys = value; }
 
         public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys)
         {
@@ -99,13 +97,6 @@ namespace UnityEngine
         public AnimationCurve(params Keyframe[] keys)
         {
             m_Keys = keys;
-        }
-
-        public Keyframe[] keys { get => m_Keys; set => m_Keys = value; }
-
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
         }
 
         /// <summary>Linear between the keys, clamped to the first and last.</summary>

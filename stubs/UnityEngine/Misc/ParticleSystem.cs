@@ -9,18 +9,10 @@ namespace UnityEngine
         [SerializeField] private bool m_EmissionEnabled = true;
         [SerializeField] private MinMaxCurve m_RateOverTime = 10f;
         [SerializeField] private MinMaxCurve m_RateOverDistance = 0f;
-        [NonSerialized] private bool playing;
         [NonSerialized] private Particle[] particles = new Particle[0];
 
         public MainModule main => new MainModule(this);
         public EmissionModule emission => new EmissionModule(this);
-
-        public bool isPlaying => playing;
-        public int particleCount => particles.Length;
-
-        public void Play() => playing = true;
-        public void Stop() => playing = false;
-        public void Clear() => particles = new Particle[0];
 
         /// <summary>Copies the live particles into the buffer (as many as fit) and returns how many were copied.</summary>
         public int GetParticles(Particle[] buffer)
@@ -29,8 +21,6 @@ namespace UnityEngine
             Array.Copy(particles, buffer, count);
             return count;
         }
-
-        public void SetParticles(Particle[] buffer) => SetParticles(buffer, buffer.Length);
 
         public void SetParticles(Particle[] buffer, int size)
         {

@@ -65,7 +65,6 @@ namespace UnityEngine
         public Texture GetTexture(string name) => textures.TryGetValue(name, out Texture t) ? t : null;
         public void SetTexture(string name, Texture value) => textures[name] = value;
 
-        public int GetInt(string name) => floats.TryGetValue(name, out float f) ? (int)f : 0;
         public void SetInt(string name, int value) => floats[name] = value;
 
         /// <summary>True for a property that was set, and for the standard _Color and _MainTex.</summary>
@@ -90,13 +89,9 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
-
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture != null ? texture.name : "" };
+            return new Sprite { name = texture != null ? texture.name : "" };
         }
     }
 
@@ -141,18 +136,11 @@ namespace UnityEngine
     public class Light : Behaviour
     {
         [SerializeField] private Color m_Color = Color.white;
-        [SerializeField] private float m_Intensity = 1f;
 
         public Color color
         {
             get => m_Color;
             set => m_Color = value;
-        }
-
-        public float intensity
-        {
-            get => m_Intensity;
-            set => m_Intensity = value;
         }
     }
 

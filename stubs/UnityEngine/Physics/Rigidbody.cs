@@ -33,7 +33,6 @@ namespace UnityEngine
             set { if (kinematic && !value) sleeping = false; kinematic = value; }
         }
 
-        public Vector3 position { get => transform.position; set => transform.position = value; }
         public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
 
         public void Sleep() { sleeping = true; vel = angVel = Vector3.zero; }

@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public class AndroidJavaObject : IDisposable
+    public class AndroidJavaObject
     {
         protected readonly string className;
 
@@ -16,10 +16,6 @@ namespace UnityEngine
         public void CallStatic(string methodName, params object[] args)
         {
             Console.WriteLine("[Android] " + className + "." + methodName + "(" + string.Join(", ", args.Select(a => a ?? "null")) + ")");
-        }
-
-        public void Dispose()
-        {
         }
     }
 

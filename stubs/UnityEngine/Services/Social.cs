@@ -6,17 +6,10 @@ using UnityEngine.SocialPlatforms;
 
 namespace UnityEngine.SocialPlatforms
 {
-    public interface IUserProfile
-    {
-        string userName { get; }
-        string id { get; }
-    }
-
-    public interface ILocalUser : IUserProfile
+    public interface ILocalUser
     {
         bool authenticated { get; }
         void Authenticate(Action<bool> callback);
-        void Authenticate(Action<bool, string> callback);
     }
 
     public interface IAchievement
@@ -29,7 +22,6 @@ namespace UnityEngine.SocialPlatforms
     {
         ILocalUser localUser { get; }
         void Authenticate(ILocalUser user, Action<bool> callback);
-        void Authenticate(ILocalUser user, Action<bool, string> callback);
         void ReportScore(long score, string board, Action<bool> callback);
         void ReportProgress(string achievementID, double progress, Action<bool> callback);
         void LoadAchievements(Action<IAchievement[]> callback);
@@ -42,16 +34,12 @@ namespace UnityEngine.SocialPlatforms
     {
         private class LocalUser : ILocalUser
         {
-            public string userName => "LocalUser";
-            public string id => "0";
             public bool authenticated { get; private set; }
 
-            public void Authenticate(Action<bool> callback) => Authenticate((ok, error) => callback?.Invoke(ok));
-
-            public void Authenticate(Action<bool, string> callback)
+            public void Authenticate(Action<bool> callback)
             {
                 authenticated = true;
-                callback?.Invoke(true, null);
+                callback?.Invoke(true);
             }
         }
 
@@ -68,8 +56,6 @@ namespace UnityEngine.SocialPlatforms
         public ILocalUser localUser => user;
 
         public void Authenticate(ILocalUser user, Action<bool> callback) => user.Authenticate(callback);
-
-        public void Authenticate(ILocalUser user, Action<bool, string> callback) => user.Authenticate(callback);
 
         /// <summary>Kept under its board; fails when the user is not signed in.</summary>
         public void ReportScore(long score, string board, Action<bool> callback)
@@ -140,13 +126,5 @@ namespace UnityEngine
         }
 
         public static ILocalUser localUser => Active.localUser;
-
-        public static void ReportScore(long score, string board, Action<bool> callback) => Active.ReportScore(score, board, callback);
-
-        public static void ReportProgress(string achievementID, double progress, Action<bool> callback) => Active.ReportProgress(achievementID, progress, callback);
-
-        public static void ShowAchievementsUI() => Active.ShowAchievementsUI();
-
-        public static void ShowLeaderboardUI() => Active.ShowLeaderboardUI();
     }
 }

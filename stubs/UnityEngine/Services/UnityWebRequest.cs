@@ -24,11 +24,6 @@ namespace UnityEngine
 
 namespace UnityEngine.Networking
 {
-    public class DownloadHandler
-    {
-        public string text { get; internal set; }
-    }
-
     public class UnityWebRequestAsyncOperation : AsyncOperation
     {
         internal UnityWebRequestAsyncOperation(UnityWebRequest request)
@@ -41,19 +36,10 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequest
     {
-        public enum Result
-        {
-            InProgress,
-            Success,
-            ConnectionError,
-            ProtocolError,
-            DataProcessingError,
-        }
-
         private static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(3) };
 
         private readonly Dictionary<string, string> headers = new Dictionary<string, string>();
-        private Task<(long code, string text, string error)> task;
+        private Task<string> task;
 
         public UnityWebRequest(string url, string method)
         {
@@ -61,16 +47,13 @@ namespace UnityEngine.Networking
             this.method = method;
         }
 
-        public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, "GET") { downloadHandler = new DownloadHandler() };
+        public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, "GET");
 
         public string url { get; set; }
         public string method { get; set; }
-        public DownloadHandler downloadHandler { get; set; }
 
         public bool isDone { get; private set; }
-        public Result result { get; private set; } = Result.InProgress;
         public string error { get; private set; }
-        public long responseCode { get; private set; }
 
         public void SetRequestHeader(string name, string value) => headers[name] = value;
 
@@ -83,7 +66,8 @@ namespace UnityEngine.Networking
             return op;
         }
 
-        private async Task<(long code, string text, string error)> Fetch()
+        /// <summary>Null on success, else the error.</summary>
+        private async Task<string> Fetch()
         {
             try
             {
@@ -95,19 +79,17 @@ namespace UnityEngine.Networking
                     }
                     using (HttpResponseMessage response = await client.SendAsync(message).ConfigureAwait(false))
                     {
-                        string body = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-                        string error = response.IsSuccessStatusCode ? null : "HTTP/1.1 " + (int)response.StatusCode + " " + response.ReasonPhrase;
-                        return ((long)response.StatusCode, body, error);
+                        return response.IsSuccessStatusCode ? null : "HTTP/1.1 " + (int)response.StatusCode + " " + response.ReasonPhrase;
                     }
                 }
             }
             catch (TaskCanceledException)
             {
-                return (0, null, "Request timeout");
+                return "Request timeout";
             }
             catch (Exception e)
             {
-                return (0, null, e.Message);
+                return e.Message;
             }
         }
 
@@ -118,14 +100,7 @@ namespace UnityEngine.Networking
             {
                 return false;
             }
-            (long code, string text, string err) = task.Result;
-            responseCode = code;
-            error = err;
-            result = err == null ? Result.Success : code == 0 ? Result.ConnectionError : Result.ProtocolError;
-            if (downloadHandler != null)
-            {
-                downloadHandler.text = text;
-            }
+            error = task.Result;
             isDone = true;
             return true;
         }

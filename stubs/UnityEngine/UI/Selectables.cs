@@ -8,12 +8,6 @@ namespace UnityEngine.UI
     {
         [SerializeField] private bool m_Interactable = true;
 
-        public bool interactable
-        {
-            get => m_Interactable;
-            set => m_Interactable = value;
-        }
-
         public virtual bool IsInteractable() => m_Interactable;
     }
 
